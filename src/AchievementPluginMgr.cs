@@ -1,6 +1,4 @@
 using UnityEngine;
-using GameCenter;
-using OpenFeint;
 
 using System.Collections.Generic;
 using System;

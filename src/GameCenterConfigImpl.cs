@@ -1,5 +1,4 @@
 using UnityEngine;
-using GameCenter;
  
 internal class GameCenterConfigImpl: ISocialPluginConfig,ISocialPluginWithLeaderboardAndAchievementsConfig
 {
