@@ -1,0 +1,8 @@
+/// <summary>
+/// Networks the game posts to.
+/// </summary>
+enum AvailableSocialPlugins
+{
+	Facebook,
+	Twitter
+}
