@@ -1,0 +1,7 @@
+/// <summary>
+/// Billing implementations.
+/// </summary>
+enum AvailablePurchaseSystems
+{
+	Android
+}

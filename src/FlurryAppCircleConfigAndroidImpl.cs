@@ -1,0 +1,6 @@
+/// <summary>
+/// Flurry AppCircle configuration of the Android build.
+/// </summary>
+internal class FlurryAppCircleConfigAndroidImpl : IFlurryAppCircleConfig
+{
+}

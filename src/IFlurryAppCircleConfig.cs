@@ -1,0 +1,6 @@
+/// <summary>
+/// Flurry AppCircle configuration handed to the AppCircle plugin at start.
+/// </summary>
+internal interface IFlurryAppCircleConfig
+{
+}
