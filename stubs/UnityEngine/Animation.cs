@@ -27,7 +27,7 @@ namespace UnityEngine
 		public Animation() { all.Add(this); }
 
 		// Any name gives a state; an unknown one gets a blank clip on demand.
-		public AnimationState this[string name] => states.FirstOrDefault(s => s.name == name) ?? Add(new AnimationClip { name = name, length = Engine.DefaultClipLength });
+		public AnimationState this[string name] => states.FirstOrDefault(s => s.name == name) ?? Add(new AnimationClip { name = name });
 
 		AnimationState Add(AnimationClip c)
 		{
@@ -39,19 +39,12 @@ namespace UnityEngine
 		public bool isPlaying => states.Any(s => s.playing);
 
 		// Stops the other states; a state keeps its time (0 unless a script set it), as Unity's Play does.
-		public bool Play(string name)
+		public bool Play(string name) => Play(this[name]);
+		public bool Play() => clip != null && Play(states.FirstOrDefault(s => s.clip == clip) ?? Add(clip));
+		bool Play(AnimationState st)
 		{
-			var st = this[name];
 			foreach (var s in states) if (s != st && s.playing) { s.playing = false; s.time = 0; }
-			st.playing = true;
-			return true;
-		}
-
-		public bool Play()
-		{
-			if (clip == null) return false;
-			if (!states.Any(s => s.clip == clip)) Add(clip);
-			return Play(states.First(s => s.clip == clip).name);
+			return st.playing = true;
 		}
 
 		public void Stop() { foreach (var s in states) { s.playing = false; s.time = 0; } }

@@ -21,6 +21,8 @@ namespace UnityEngine
 		}
 	}
 
+	public class MeshRenderer : Renderer { }
+
 	public class Material : Object
 	{
 		public Color color = Color.white;
@@ -87,7 +89,7 @@ namespace UnityEngine
 
 	public class AudioClip : Object { public float length = 1; }
 
-	public class AnimationClip : Object { public float length; }
+	public class AnimationClip : Object { public float length = Engine.DefaultClipLength; }
 
 	public class ParticleEmitter : Component
 	{

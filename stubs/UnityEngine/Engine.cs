@@ -202,9 +202,11 @@ namespace UnityEngine
 		}
 
 		// ---- messages ----
+		// Like Unity, messages reach every script of an active object, disabled ones included; none reach an inactive object.
 		internal static bool Broadcast(GameObject go, string name, object arg, bool hasArg)
 		{
 			bool any = false;
+			if (!go.active) return false;
 			foreach (var c in go.comps.ToArray()) if (!c.destroyed) any |= Send(c, name, arg, hasArg);
 			return any;
 		}

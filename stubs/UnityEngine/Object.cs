@@ -84,13 +84,14 @@ namespace UnityEngine
 		public Component GetComponent(Type t) => comps.FirstOrDefault(c => t.IsInstanceOfType(c) && !c.destroyed);
 		public T GetComponent<T>() where T : Component => (T)GetComponent(typeof(T));
 
-		// Unity 3: depth first, only components of active objects (per-object active flag).
-		public Component GetComponentInChildren(Type t) => Collect(t).FirstOrDefault();
-		public Component[] GetComponentsInChildren(Type t) => Collect(t).ToArray();
-		internal IEnumerable<Component> Collect(Type t)
+		// Unity 3: depth first, only components of active objects (per-object active flag) unless includeInactive.
+		public Component GetComponentInChildren(Type t) => Collect(t, false).FirstOrDefault();
+		public Component[] GetComponentsInChildren(Type t) => Collect(t, false).ToArray();
+		public Component[] GetComponentsInChildren(Type t, bool includeInactive) => Collect(t, includeInactive).ToArray();
+		internal IEnumerable<Component> Collect(Type t, bool all)
 		{
-			if (active) foreach (var c in comps) if (t.IsInstanceOfType(c) && !c.destroyed) yield return c;
-			foreach (var ch in transform.children.ToArray()) foreach (var c in ch.go.Collect(t)) yield return c;
+			if (active || all) foreach (var c in comps) if (t.IsInstanceOfType(c) && !c.destroyed) yield return c;
+			foreach (var ch in transform.children.ToArray()) foreach (var c in ch.go.Collect(t, all)) yield return c;
 		}
 
 		public void SendMessage(string methodName) { SendMessage(methodName, null, false); }
@@ -122,7 +123,7 @@ namespace UnityEngine
 		public T GetComponent<T>() where T : Component => go.GetComponent<T>();
 		public Component GetComponentInChildren(Type t) => go.GetComponentInChildren(t);
 		public Component[] GetComponentsInChildren(Type t) => go.GetComponentsInChildren(t);
-		public T[] GetComponentsInChildren<T>() where T : Component => go.Collect(typeof(T)).Cast<T>().ToArray();
+		public T[] GetComponentsInChildren<T>() where T : Component => go.Collect(typeof(T), false).Cast<T>().ToArray();
 		public void SendMessage(string methodName) { go.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { go.SendMessage(methodName, value); }
 	}

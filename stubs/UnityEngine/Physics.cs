@@ -178,7 +178,7 @@ namespace UnityEngine
 	public static class Physics
 	{
 		// Nearest hit on a box collider of an active object; triggers are hit too (Unity 3 default).
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) => Raycast(ray, out hitInfo, distance, -1);
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) => Raycast(ray, out hitInfo, distance, ~(1 << 2));   // all but "Ignore Raycast"
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask)
 		{
 			hitInfo = new RaycastHit { distance = float.PositiveInfinity };
