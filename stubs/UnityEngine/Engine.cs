@@ -83,15 +83,13 @@ namespace UnityEngine
 			Time.deltaTime = FrameStep * Time.timeScale; Time.time += Time.deltaTime; realTime += FrameStep;
 			var bs = Behaviours();
 			foreach (var b in bs) if (Live(b) && !b.started) { b.started = true; Send(b, "Start", null, false); }
-			Each(bs, "FixedUpdate");
-			Rigidbody.Step(Time.deltaTime);
+			if (Time.deltaTime > 0) { Each(bs, "FixedUpdate"); Rigidbody.Step(Time.deltaTime); }   // once a frame; none while time stands
 			Each(bs, "Update");
 			foreach (var r in routines.ToArray()) Step(r);
 			Each(bs, "LateUpdate");
 			Animation.Step(Time.deltaTime);
 			Each(bs, "OnGUI");
-			foreach (var o in doomed.ToArray()) Kill(o, true);
-			doomed.Clear();
+			while (doomed.Count > 0) { var d = doomed.ToArray(); doomed.Clear(); foreach (var o in d) Kill(o, true); }
 			var todo = loads.ToArray(); loads.Clear();
 			foreach (var l in todo) { Load(l.name, l.additive); if (l.op != null) l.op.isDone = true; }
 		}
@@ -256,6 +254,11 @@ namespace UnityEngine
 			Print("EXCEPTION: " + e.GetType().Name + ": " + e.Message + " at " + at);
 		}
 
-		internal static void Print(string line) { Log.Add(line); Console.WriteLine(line); }
+		internal static void Print(string line)
+		{
+			line = line.Replace("\r", "").Replace("\n", " / ");   // one line per message
+			Log.Add(line);
+			Console.WriteLine(line);
+		}
 	}
 }

@@ -163,6 +163,7 @@ namespace UnityEngine
 			get => _parent;
 			set
 			{
+				if (ReferenceEquals(value, _parent)) return;
 				Vector3 p = position, s = lossyScale;
 				SetParent(value);
 				position = p;
