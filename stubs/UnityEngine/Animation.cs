@@ -36,7 +36,9 @@ namespace UnityEngine
 			return s;
 		}
 
-		public bool isPlaying => states.Any(s => s.playing);
+		// An animation on an inactive object or a disabled component does not advance, so it does not count as
+		// playing (menus polling isPlaying never wait on it); its states resume when it is active again.
+		public bool isPlaying => enabled && go.active && states.Any(s => s.playing);
 
 		// Stops the other states; a state keeps its time (0 unless a script set it), as Unity's Play does.
 		public bool Play(string name) => Play(this[name]);
