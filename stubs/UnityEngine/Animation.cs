@@ -53,7 +53,8 @@ namespace UnityEngine
 		public void Rewind() { foreach (var s in states) s.time = 0; }
 
 		// Loop never ends; otherwise a state that reaches its length stops and goes back to time 0 (Unity's Once),
-		// so a script that sets time = length and plays sees isPlaying false from the next frame on.
+		// so a script that sets time = length and plays sees isPlaying false from the next frame on; a clip with a
+		// pose leaves its object there.
 		internal static void Step(float dt)
 		{
 			all.RemoveAll(a => a.destroyed);
@@ -63,7 +64,11 @@ namespace UnityEngine
 				foreach (var s in a.states.Where(s => s.playing))
 				{
 					s.time += dt * s.speed;
-					if (a.wrapMode != WrapMode.Loop && (s.speed >= 0 ? s.time >= s.length : s.time <= 0)) { s.playing = false; s.time = 0; }
+					if (a.wrapMode != WrapMode.Loop && (s.speed >= 0 ? s.time >= s.length : s.time <= 0))
+					{
+						s.playing = false; s.time = 0;
+						if (s.clip.pose.HasValue) a.transform.localPosition = s.clip.pose.Value;
+					}
 				}
 			}
 		}

@@ -89,7 +89,7 @@ namespace UnityEngine
 
 	public class AudioClip : Object { public float length = 1; }
 
-	public class AnimationClip : Object { public float length = Engine.DefaultClipLength; }
+	public class AnimationClip : Object { public float length = Engine.DefaultClipLength; internal Vector3? pose; }
 
 	public class ParticleEmitter : Component
 	{

@@ -49,6 +49,8 @@ namespace UnityEngine
 		public static void PressKey(KeyCode key) { pressed.Add(key); }
 		public static void Seed(int seed) { rng = new System.Random(seed); }
 		public static void SetClipLength(Animation a, string clip, float seconds) { a[clip].clip.length = seconds; }
+		// Scene data standing for a blank clip's curves: where the clip leaves its object (local position) when it ends.
+		public static void SetClipPose(Animation a, string clip, Vector3 localPosition) { a[clip].clip.pose = localPosition; }
 
 		// Stands for a touch starting / ending on the object's collider (Unity's mouse messages for the first touch).
 		public static void MouseDown(GameObject go) { Broadcast(go, "OnMouseEnter", null, false); Broadcast(go, "OnMouseDown", null, false); }
