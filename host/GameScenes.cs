@@ -1,0 +1,7 @@
+// The game scenes (to be written).
+static class GameScenes
+{
+	internal static void Register()
+	{
+	}
+}
