@@ -16,7 +16,13 @@ static class Player
 
 	internal static string Play(string phone, params string[] commands)
 	{
-		ProcessStartInfo info = new ProcessStartInfo("dotnet", "exec \"" + Path.Combine(AppContext.BaseDirectory, "host.dll") + "\"");
+		return Play(phone, new string[0], commands);
+	}
+
+	/// <summary>Starts the host with program arguments (e.g. --screen 480x320, --memory 256).</summary>
+	internal static string Play(string phone, string[] args, params string[] commands)
+	{
+		ProcessStartInfo info = new ProcessStartInfo("dotnet", "exec \"" + Path.Combine(AppContext.BaseDirectory, "host.dll") + "\" " + string.Join(" ", args));
 		info.RedirectStandardInput = true;
 		info.RedirectStandardOutput = true;
 		info.UseShellExecute = false;
