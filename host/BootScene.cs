@@ -1,6 +1,7 @@
 // The first scene (build index 0): the persistent root "MainRoot" with the Runner, the sound manager,
-// the loading iris, splash and help screens, the endless cross-over screen, the purchase and
-// no-internet popups and the aperture blends; and the texture loader with the game's shared materials.
+// the loading iris, splash and help screens, the endless cross-over screen and the aperture blends;
+// and the texture loader with the game's shared materials. (The purchase and no-internet popups only
+// serve the menus: they are in the menu scene, updated after the menus that check whether they are open.)
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -43,8 +44,8 @@ static class BootScene
 		runner.m_SplashScreen = Build.Obj("SplashScreen", root);
 		Localized("SplashTitle", runner.m_SplashScreen, "loading");
 
-		GameObject help = Build.Obj("HelpScreens", root, typeof(Animation));
-		runner.m_HelpScreenAnim = Build.Get<Animation>(help);
+		GameObject help = Build.Obj("HelpScreens", root);
+		runner.m_HelpScreenAnim = Build.Slide(help, false, "Placement", "InRight", "OutRight");
 		runner.m_HelpScreens = new List<GameObject>();
 		for (int i = 1; i <= 6; i++)
 		{
@@ -69,22 +70,6 @@ static class BootScene
 		runner.forgroundMaterial = Foreground;
 		runner.backgroundMaterial = Background;
 		runner.universalMaterial = Universal;
-
-		GameObject purchase = Build.Obj("PurchasePopup", root);
-		PurchasePopup popup = Build.Add<PurchasePopup>(purchase);
-		purchase.transform.localPosition = new Vector3(0, 1000, 0);
-		for (int i = 1; i <= 4; i++)
-		{
-			Build.Set(popup, "m_infoLine" + i, Localized("InfoLine" + i, purchase, "purchase_info_" + i));
-		}
-		Build.Set(popup, "m_PurchaseButton", Build.Button("ButtonBuy", purchase, purchase, "buy"));
-		Build.Button("ButtonBack", purchase, purchase, "purchaseback");
-		Build.Set(popup, "m_flurryRewardButton", Build.Button("ButtonReward", purchase, purchase, "getreward").transform);
-
-		GameObject noInternet = Build.Obj("NoInternetPopup", root);
-		Build.Set(Build.Add<NoInternetPopup>(noInternet), "m_rootAnim", Build.Slide(noInternet, false, "In", "Out"));
-		Localized("NoInternetText", noInternet, "no_internet");
-		Build.Button("ButtonClose", noInternet, noInternet, "noconnectionclose");
 
 		Build.Obj("ApertureBlends", root, typeof(ApertureManager));
 

@@ -1,9 +1,10 @@
 // The host's command language: each command stands for what a player does on the phone.
-//   tap <object> <parameter>   touch the button with that callback parameter inside the named (active) object
+//   tap <object> <parameter>   touch the button with that callback parameter inside the named (active) object,
+//                              or else any active button with that parameter which calls that object
 //   key Escape                 the back key
 //   hold <jump|roar|pause> <s> hold an in-game button for s seconds
 //   wait <s>                   let s seconds pass
-//   show                       print the texts on screen (every active TextMesh and GUIText in view)
+//   show                       print the texts on screen (every active, rendered TextMesh and GUIText in view)
 //   net on|off                 switch the phone's internet connection
 //   quit                       leave the game
 using System;
@@ -13,6 +14,8 @@ using UnityEngine;
 
 static class Host
 {
+	static string m_Scene;
+
 	internal static void Boot(string[] args)
 	{
 		for (int i = 0; i + 1 < args.Length; i += 2)
@@ -74,6 +77,11 @@ static class Host
 				Console.WriteLine("unknown command: " + words[0]);
 				break;
 		}
+		if (Engine.LoadedLevelName != m_Scene)
+		{
+			m_Scene = Engine.LoadedLevelName;
+			Console.WriteLine("  (scene " + m_Scene + ")");
+		}
 	}
 
 	static float Seconds(string[] words, int index, float fallback)
@@ -89,7 +97,16 @@ static class Host
 			Console.WriteLine("nothing named " + objectName + " on screen");
 			return;
 		}
-		foreach (Component c in menu.GetComponentsInChildren(typeof(ButtonScript)))
+		List<Component> buttons = new List<Component>(menu.GetComponentsInChildren(typeof(ButtonScript)));
+		foreach (GameObject go in Engine.AllObjects)
+		{
+			ButtonScript b = go.active ? (ButtonScript)go.GetComponent(typeof(ButtonScript)) : null;
+			if (b != null && b.m_CallbackScript == menu)
+			{
+				buttons.Add(b);
+			}
+		}
+		foreach (Component c in buttons)
 		{
 			ButtonScript button = (ButtonScript)c;
 			if (button.gameObject.active && string.Equals(button.m_CallbackParameter, parameter, StringComparison.OrdinalIgnoreCase))
@@ -141,7 +158,7 @@ static class Host
 		foreach (GameObject go in Engine.AllObjects)
 		{
 			Vector3 p = go.transform.position;
-			if (!go.active || !cameras.Exists(c => Math.Abs(c.x - p.x) < 500 && Math.Abs(c.y - p.y) < 500))
+			if (!go.active || (go.renderer != null && !go.renderer.enabled) || !cameras.Exists(c => Math.Abs(c.x - p.x) < 500 && Math.Abs(c.y - p.y) < 500))
 			{
 				continue;
 			}
