@@ -28,7 +28,12 @@ namespace UnityEngine
 		public static int width => w;
 		public static int height => h;
 		public static Resolution currentResolution => new Resolution { width = w, height = h };
-		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
+		static ScreenOrientation o = ScreenOrientation.LandscapeLeft;
+		public static ScreenOrientation orientation
+		{
+			get => o;
+			set { if (value != o) Engine.Print("Screen.orientation " + value); o = value; }
+		}
 		public static void SetResolution(int width, int height, bool fullscreen)
 		{
 			Engine.Print("Screen.SetResolution " + width + "x" + height + (fullscreen ? " fullscreen" : ""));
