@@ -515,6 +515,7 @@ public class SettingsMenu : MenuBase
         // delete all player prefs, statistics etc.
         PlayerPrefs.DeleteAll();
         SingletonPlayer.Instance.Clear();
+        SingletonPlayer.Instance.Track("unlocked_paris", 1, true);
 
         // restore full version boolean
         if (isFullVersionUnlocked)

@@ -519,7 +519,7 @@ public class StatisticScript : MenuBase
 	
 	
 	/// <summary>
-	/// Counts the Achievements_1 to Achievements_19 keys that exist. For each of 8 cities × 3
+	/// Counts the Achievements_0 to Achievements_18 keys that exist. For each of 8 cities × 3
 	/// stages, it adds one per challenge statistic found and one per highscore statistic found.
 	/// That is at most 19 + 48 = 67, so everything found gives 100, and 25 found gives 2500 / 67 ≈
 	/// 37.3.
@@ -527,7 +527,7 @@ public class StatisticScript : MenuBase
 	float GetGameCompleted()
 	{
 		int fullfilledAchievements = 0;
-		for(int i=1; i<20; i++)
+		for(int i=0; i<19; i++)
 		{
 			if(PlayerPrefs.HasKey("Achievements_" + i))
 			{
