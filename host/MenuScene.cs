@@ -221,7 +221,7 @@ static class MenuScene
 		for (int i = 0; i < languages.Length; i++)
 		{
 			GameObject button = Named("Button_" + languages[i], (i < 3 ? menu.m_LanguageAButton : menu.m_LanguageBButton).gameObject, go, languages[i], names[i]).gameObject;
-			menu.languageIcons[i] = Build.Text("IcoSelected", button, "[selected]").gameObject;
+			menu.languageIcons[i] = Build.Text("IcoSelected_" + languages[i], button, "[selected]").gameObject;
 		}
 		menu.m_LanguageBackButton = Panel("LanguageBack", go, -4, -3);
 		Button("ButtonBack", menu.m_LanguageBackButton.gameObject, go, "back_fromlanguageselection", "btn_back");
@@ -260,7 +260,7 @@ static class MenuScene
 
 	static Animation Checker(ButtonScript button)
 	{
-		return Build.Add<Animation>(Build.Text("IcoChecked", button.gameObject, "[selected]").gameObject);
+		return Build.Add<Animation>(Build.Text("IcoSelected_" + button.m_CallbackParameter, button.gameObject, "[selected]").gameObject);
 	}
 
 	static void StageMenu(GameObject root)
