@@ -39,7 +39,7 @@ static class BootScene
 
 		GameObject iris = Build.Obj("LoadingIris", root, typeof(Animation));
 		runner.m_LoadingAnimation = Build.Get<Animation>(iris);
-		runner.m_LoadingText = Build.Text("LoadingText", iris);
+		runner.m_LoadingText = Build.Text("LoadingText", root);   // not under the iris: opening it activates the iris recursively
 
 		runner.m_SplashScreen = Build.Obj("SplashScreen", root);
 		Localized("SplashTitle", runner.m_SplashScreen, "loading");

@@ -70,7 +70,7 @@ static class MenuScene
 		menu.m_ButtonRightAchievements = menu.m_PoleRightAnimation.transform;
 		Button("ButtonStatistics", menu.m_ButtonRightAchievements.gameObject, go, "statistics", "btn_statistics");
 		Build.Set(menu, "m_moreGameButton", Button("ButtonMoreGames", menu.m_ButtonRightAchievements.gameObject, go, "more_games", "btn_more_games").transform);
-		// the title bar with the social links (hidden with the title on the results screen)
+		// the title bar with the social links and the banner (hidden with the title on the results screen)
 		menu.m_Title = Build.Obj("Title", go).transform;
 		menu.m_FacebookAnimation = Panel("Facebook", menu.m_Title.gameObject, -2, -3, true);
 		Build.Set(menu, "m_facebookButton", Named("ButtonFacebook", menu.m_FacebookAnimation.gameObject, go, "facebook", "Facebook").transform);
@@ -82,7 +82,7 @@ static class MenuScene
 		Build.Set(menu, "m_leaderboardsButton", Button("ButtonAchievements", menu.m_OpenFeintAnimation.gameObject, go, "achievements", "btn_achievements").transform);
 		menu.m_ButtonContinueHelpAnimation = Panel("HelpContinue", go, 4, -3);
 		Button("ButtonContinue", menu.m_ButtonContinueHelpAnimation.gameObject, go, "continue_help", "btn_continue");
-		Build.Set(menu, "m_purchaseBanner", Banner(go));
+		Build.Set(menu, "m_purchaseBanner", Banner(menu.m_Title.gameObject, go));
 		menu.m_ButtonRightExit = Button("ButtonQuit", go, go, "quit", "btn_quit").transform;
 	}
 
@@ -149,7 +149,7 @@ static class MenuScene
 		menu.m_BackToWorldMapCollisionPlane = worldMap.transform;
 		menu.m_BackToGameModeSelectionButtonAnimation = Panel("BackToGameModes", go, -4, -3);
 		Build.Set(menu, "m_backButton", Button("ButtonBack", menu.m_BackToGameModeSelectionButtonAnimation.gameObject, go, "back", "btn_back").transform);
-		Build.Set(menu, "m_purchaseBanner", Banner(go));
+		Build.Set(menu, "m_purchaseBanner", Banner(go, go));
 
 		// the continue button of the first start's help screens shows with the world map or the game modes
 		menu.m_ButtonContinueHelpAnimation = Panel("StageSelectHelpContinue", root, 4, -3);
@@ -322,8 +322,12 @@ static class MenuScene
 		Button("ButtonNotAgain", reminder.gameObject, go, "endless_mode_reminder_button_not_again", "btn_not_again");
 		Button("ButtonClose", reminder.gameObject, go, "endless_mode_reminder_button_close", "btn_close");
 
+		// the challenge popup: its default clip shows the text for 2 s, then takes it out
 		menu.challengeAnimation = Build.Add<Animation>(Build.Obj("Challenge", go));
 		menu.challengeText = Build.Text("Text", menu.challengeAnimation.gameObject);
+		Engine.SetClipPose(menu.challengeAnimation, "ChallengePopup", new Vector3(0, 1000, 0));
+		Engine.SetClipLength(menu.challengeAnimation, "ChallengePopup", 2);
+		menu.challengeAnimation.clip = menu.challengeAnimation["ChallengePopup"].clip;
 		menu.m_HappyZillaAnim = Build.Add<Animation>(Build.Obj("HappyZilla", go));
 		menu.m_SadZillaAnim = Build.Add<Animation>(Build.Obj("SadZilla", go));
 		menu.m_LandmarkAnimations = new Animation[Cities.Length];
@@ -331,7 +335,7 @@ static class MenuScene
 		{
 			menu.m_LandmarkAnimations[i] = Build.Add<Animation>(Build.Obj("Landmark_" + Cities[i], go));
 		}
-		Build.Set(menu, "m_purchaseBanner", Banner(go));
+		Build.Set(menu, "m_purchaseBanner", Banner(go, go));
 	}
 
 	static Animation Trophy(string name, GameObject parent, string text)
@@ -417,9 +421,9 @@ static class MenuScene
 	}
 
 	/// <summary>The purchase banner of a menu ("AnchorButtonPurchaseBanner", which a purchase switches off).</summary>
-	static Transform Banner(GameObject menu)
+	static Transform Banner(GameObject parent, GameObject menu)
 	{
-		Animation banner = Panel("AnchorButtonPurchaseBanner", menu, 0, 4);
+		Animation banner = Panel("AnchorButtonPurchaseBanner", parent, 0, 4);
 		Button("ButtonPurchaseBanner", banner.gameObject, menu, "purchasebanner", "btn_unlockfullgame");
 		return banner.transform;
 	}
