@@ -1133,6 +1133,8 @@ public class StageMenu : MenuBase
     internal override void FadeIn(string parameter)
     {
         Debug.Log("register at action itemPurchased");
+        PurchaseSystemBase.ItemPurchased -= this.PurchaseSystemBase_ItemPurchased;
+        PurchaseSystemBase.ItemPurchased += this.PurchaseSystemBase_ItemPurchased;
 
         if (SingletonPlayer.Instance.m_SelectedCity == "endless")
         {
