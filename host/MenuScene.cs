@@ -2,9 +2,8 @@
 // (both on one slide: the world map coming in pushes the game modes aside, going out brings them back),
 // settings, results (StageMenu), the end screen, statistics and the purchase and no-internet popups.
 // Every panel whose In/Out clips decide what the player sees is a Build.Slide; icons are placeholder
-// texts in brackets so that "show" prints them. Objects a player types after "tap": LoadingScreen,
-// MainMenu, GameModes, StageSelect, Settings, StageMenu, EndScreen, Statistics (of RootStatistics),
-// PurchasePopup, NoInternetPopup.
+// texts in brackets so that "show" prints them. Objects a player types after "tap": MainMenu, GameModes,
+// StageSelect, Settings, StageMenu, EndScreen, Statistics (of RootStatistics), PurchasePopup, NoInternetPopup.
 using UnityEngine;
 
 static class MenuScene
@@ -16,8 +15,6 @@ static class MenuScene
 	/// <summary>The challenge objects of stage_config, one icon each.</summary>
 	static readonly string[] Challenges = { "category_car", "category_danger", "category_tails", "score" };
 
-	static Camera m_Camera;
-
 	internal static void Register()
 	{
 		Engine.RegisterScene(Name, Create);
@@ -28,7 +25,7 @@ static class MenuScene
 		GameObject root = Build.Obj("Menus", (Transform)null);
 		GameObject cam = Build.Obj("MenuSceneCamera", root);
 		cam.tag = "MainCamera";
-		m_Camera = Build.Add<Camera>(cam);
+		Camera camera = Build.Add<Camera>(cam);
 
 		GameObject loading = Build.Obj("LoadingScreen", root);
 		loading.tag = "LoadingScreen";
@@ -47,7 +44,7 @@ static class MenuScene
 
 		foreach (Component c in root.GetComponentsInChildren(typeof(MenuBase), true))
 		{
-			((MenuBase)c).m_SecondaryCam = m_Camera;
+			((MenuBase)c).m_SecondaryCam = camera;
 		}
 		Build.FillBlanks(root);
 	}
