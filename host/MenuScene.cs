@@ -71,6 +71,7 @@ static class MenuScene
 		menu.m_Title = Build.Obj("Title", go).transform;
 		menu.m_FacebookAnimation = Panel("Facebook", menu.m_Title.gameObject, -2, -3, true);
 		Build.Set(menu, "m_facebookButton", Named("ButtonFacebook", menu.m_FacebookAnimation.gameObject, go, "facebook", "Facebook").transform);
+		Named("ButtonPromotionCode", menu.m_FacebookAnimation.gameObject, go, "facebookcode", "Code");
 		menu.m_TwitterAnimation = Panel("Twitter", menu.m_Title.gameObject, 0, -3, true);
 		Build.Set(menu, "m_twitterButton", Named("ButtonTwitter", menu.m_TwitterAnimation.gameObject, go, "twitter", "Twitter").transform);
 		menu.m_OpenFeintAnimation = Panel("Dashboard", menu.m_Title.gameObject, 2, -3, true);

@@ -468,6 +468,8 @@ public class MainMenu: MenuBase
 			case "facebookcode":
 				
 				string url = PlayerPrefs.GetString("promotion_code", string.Empty);
+				if (url == string.Empty)
+					break; // the code is stored when paris stage 3 is completed
 				string sec = url.Insert(8, "-");
 				string thir = sec.Insert(4, "-");
 			

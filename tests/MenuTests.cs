@@ -121,12 +121,16 @@ public class MenuTests
 	public void BannerOpensThePurchasePopupLinksOpenTheirPagesQuitAndBackKeyLeave()
 	{
 		string output = Run(Player.NewPhone(), "wait 1", "tap MainMenu purchasebanner", "wait 1", "show", "tap PurchasePopup purchaseback",
-			"tap MainMenu facebook", "tap MainMenu twitter", "tap MainMenu quit", "show");
+			"tap MainMenu facebook", "tap MainMenu twitter", "tap MainMenu facebookcode", "tap MainMenu quit", "show");
 		Assert.Contains("InfoLine1: Get the full game!", Player.LastScreen(output));
 		Assert.Contains("OpenURL http://social.promo.example/facebook", output);
 		Assert.Contains("OpenURL http://social.promo.example/twitter", output);
+		Assert.DoesNotContain("code.promo", output);
 		Assert.Contains("Application.Quit", output);
 		Assert.Single(Screens(output));
+
+		output = Run(Phone("", "s\tpromotion_code\t1234567890"), "wait 1", "tap MainMenu facebookcode");
+		Assert.Contains("OpenURL http://code.promo.example?code=1234-5678-90", output);
 
 		output = Run(Player.NewPhone(), "wait 1", "key Escape", "show");
 		Assert.Contains("Application.Quit", output);
