@@ -1,3 +1,7 @@
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -35,6 +39,26 @@ public class AchievementTests
 		Assert.False(PlayerPrefs.HasKey("Achievements_4"));
 	}
 
+	[Fact]
+	public void ScoresReportedBeforeLoginAreKeptAndEveryStoredKeyIsSentAgain()
+	{
+		PlayerPrefs.DeleteAll();
+		typeof(DIContainer).GetField("m_OpenFeint", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new OpenFeintAndroidFacade());
+		var openFeint = new SocialAchievementWrapperImplOpenFeintAndroid();
+		openFeint.Initialize(new OpenFeintConfigNonHDImpl());
+		openFeint.ReportScore(700, 9);
+		PlayerPrefs.SetInt("Achievements_4", 1);
+		Assert.DoesNotContain(Engine.Log, l => l.StartsWith("OpenFeint: score"));
+
+		openFeint._ReAuthenticate();
+		openFeint._ResendAchievements();
+		openFeint._ResendScore();
+		openFeint._ResendScore();
+		Assert.Equal(2, Engine.Log.Count(l => l == "OpenFeint: score 700 submitted to leaderboard 2009"));
+		Assert.Equal(new[] { "OpenFeint: achievement 1004 unlocked" }, Engine.Log.Where(l => l.StartsWith("OpenFeint: achievement")));
+		Assert.Equal(700, PlayerPrefs.GetInt("leaderboard_endless_normal"));
+	}
+
 	[Theory]
 	[InlineData(true)]
 	[InlineData(false)]
@@ -44,5 +68,56 @@ public class AchievementTests
 		ids.Initialize(hd ? new OpenFeintConfigHDImpl() : new NullAchievementSystemConfigImpl());
 		Assert.Equal(19, ids.Achievements);
 		Assert.Equal(10, ids.Leaderboards);
+	}
+}
+
+/// <summary>Achievements and leaderboards played through the host and the OpenFeint stand-in.</summary>
+public class AchievementHostTests
+{
+	static string Run(string phone, params string[] commands)
+	{
+		string output = Player.Play(phone, commands);
+		Assert.DoesNotContain("EXCEPTION", output);
+		return output;
+	}
+
+	[Fact]
+	public void MainMenuButtonsSelectOpenFeintResendWhatIsStoredAndOpenTheDashboardAndTheChoiceStays()
+	{
+		string phone = Player.NewPhone();
+		File.WriteAllLines(phone, new[] { "s\tselected_achievement_plugin\tNone", "i\tAchievements_6\t1", "i\tleaderboard_moscow\t500" });
+		string output = Run(phone, "wait 1", "tap MainMenu achievements");
+		string start = output.Substring(0, output.IndexOf("> tap"));
+		Assert.Contains("no achievement plugin: nothing to authenticate at", start);
+		Assert.DoesNotContain("OpenFeint", start);
+		Assert.Contains("---- INIT OpenFeint ----", output);
+		Assert.Contains("OpenFeint dashboard of local_player: scores [2001:500], achievements [1006]", output);
+
+		output = Run(phone, "wait 1", "tap MainMenu openfeint", "tap MainMenu highscores");
+		start = output.Substring(0, output.IndexOf("> tap"));
+		Assert.Contains("OpenFeint: local_player logged in", start);
+		Assert.Equal(2, Regex.Matches(output, "OpenFeint: score 500 submitted to leaderboard 2001").Count);
+		Assert.Equal(2, Regex.Matches(output, "OpenFeint dashboard of local_player: scores \\[2001:500\\], achievements \\[1006\\]").Count);
+	}
+
+	[Fact]
+	public void PlayedStageReportsItsHighscoreAndAchievementAndTheResultsShowThem()
+	{
+		string phone = Player.NewPhone();
+		File.WriteAllLines(phone, new[] { "i\tmax_combo\t15000" });
+		string[] commands = { "wait 1", "tap MainMenu play", "wait 1", "tap GameModes worldrampage", "wait 2", "tap StageSelect paris", "wait 1",
+			"tap StageSelect stage01", "wait 1" };
+		commands = commands.Concat(Enumerable.Repeat("tap StageSelect continue_help", 6))
+			.Concat(Enumerable.Repeat(new[] { "hold jump 0.4", "wait 1" }, 21).SelectMany(c => c))
+			.Concat(new[] { "wait 6", "show", "tap StageMenu achievements", "tap StageMenu highscores" }).ToArray();
+		string output = Run(phone, commands);
+		string score = Regex.Match(output, "OpenFeint: score (\\d+) submitted to leaderboard 2000").Groups[1].Value;
+		Assert.Contains("TextHighscore: " + score, Player.LastScreen(output));
+		Assert.Contains("OpenFeint: achievement 1006 unlocked", output);
+		Assert.Contains("OpenFeint achievements of local_player: [1006]", output);
+		Assert.Contains("OpenFeint leaderboard 2000: local_player " + score, output);
+		string prefs = File.ReadAllText(phone);
+		Assert.Contains("i\tleaderboard_paris\t" + score + "\n", prefs);
+		Assert.Contains("i\tAchievements_6\t", prefs);
 	}
 }
