@@ -88,7 +88,7 @@ static class GameScenes
 	{
 		GameObject root = Build.Obj("Pier_LevelStart", (Transform)null);
 		Marker("SpawnPoint", root, -20);
-		Marker("LeaveSwimTrigger", root, -9);
+		Marker("LeaveSwimTrigger", root, -7);
 		Marker("ReplacePier", root, 0);
 		Water(root, -10);
 		Art("Scene_Pier_WaterForeground", root, BootScene.Universal[0], -10, -2);
