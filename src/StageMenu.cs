@@ -355,6 +355,7 @@ public class StageMenu : MenuBase
         m_ScoreText = CH_LocaHelper.Tr("twitter_achievement");
 		string tempString = m_ScoreText.Replace("[value]", CH_LocaHelper.Tr("achievements_" + this.m_LastUnlockedAchievementForFacebook.ToString() + "_name", "achievements_" + this.m_LastUnlockedAchievementForFacebook.ToString() + "_name_social"));
         m_ScoreText = tempString;
+        SocialPluginMgr.SelectSocialPlugin(AvailableSocialPlugins.Twitter);
 
         if (!SocialPluginMgr.GetSocialWrapper().PostMessage(this.m_ScoreText))
         {
