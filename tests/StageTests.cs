@@ -36,8 +36,18 @@ public class StageTests
 	/// <summary>Plays the command lists one after another; returns what each "show" printed.</summary>
 	static string[] Play(string phone, params string[][] commands)
 	{
+		return Screens(Run(phone, commands));
+	}
+
+	static string Run(string phone, params string[][] commands)
+	{
 		string output = Player.Play(phone, Array.ConvertAll(commands, c => string.Join("\n", c)));
 		Assert.DoesNotContain("EXCEPTION", output);
+		return output;
+	}
+
+	static string[] Screens(string output)
+	{
 		string[] parts = output.Split("> show");
 		string[] screens = new string[parts.Length - 1];
 		for (int i = 1; i < parts.Length; i++)
@@ -81,5 +91,52 @@ public class StageTests
 		Assert.DoesNotContain("Label: Continue", screens[2]);
 		Assert.Contains("Score: 0", screens[3]);
 		Assert.Contains("GameOverTitle: Paris Stage A Game Over", screens[4]);
+	}
+
+	[Fact]
+	public void ResultsSaveTheHighscoreUnlockStageBReportAchievementsAndRemindOfEndlessAfterTwoDeaths()
+	{
+		string output = Run(Phone("", "s\tperfect_stages\t011111111100000000000000"), FirstStartOfParisA, CleanParisA,
+			Commands("tap StageMenu worldmap", "wait 2", "tap StageSelect paris", "wait 1", "show"));
+		string[] screens = Screens(output);
+		Assert.Contains("CompletedHeader: Stage completed!", screens[1]);
+		Assert.Contains("IcoChecker: [challenge done]", screens[1]);
+		Assert.Contains("OpenFeint: achievement", output);
+		Assert.Contains("TextHighscore: 6120", screens[2]);
+		Assert.Contains("stage02: Stage B\n  score: [score]\n  IcoCross: [challenge open]\n  TextHighscore: No score yet", screens[2]);
+
+		screens = Play(Phone("player_death=1;", "i\tfirst_start\t1", "s\tlast_level\tparis_stage01"), Commands("wait 1", "tap MainMenu play",
+			"wait 1", "tap GameModes worldrampage", "wait 2", "tap StageSelect paris", "wait 1", "tap StageSelect stage01", "wait 30", "show",
+			"tap StageMenu endless_mode_reminder_button_close", "wait 1", "show"));
+		Assert.Contains("GameOverHeader: Game Over", screens[0]);
+		Assert.Contains("Need a break?", screens[0]);
+		Assert.DoesNotContain("Need a break?", screens[1]);
+	}
+
+	[Fact]
+	public void ResultsShareOnFacebookAndTwitterOrTellThatThereIsNoInternet()
+	{
+		string output = Run(Phone("", "s\tperfect_stages\t011111111100000000000000", "s\tselected_achievement_plugin\tNone"), FirstStartOfParisA, CleanParisA,
+			Commands("tap StageMenu facebookachievement", "tap StageMenu twitterachievement", "tap StageMenu achievementpopupconfirm", "wait 1",
+			"tap StageMenu facebook", "tap StageMenu twitter", "net off", "tap StageMenu twitter", "wait 1", "show"));
+		Assert.Contains("Text: Untouchable", Screens(output)[1]);
+		Assert.Contains("Facebook: would post \"I unlocked the achievement \"Untouchable\"!\" http", output);
+		Assert.Contains("Twitter: would post \"I unlocked the achievement \"Untouchable\"!\"", output);
+		Assert.Contains("Facebook: post dialog for Demolition Dash http://game-site.example/goto/?76803 (A giant lizard is on the loose!)", output);
+		Assert.Contains("Twitter: would post \"I smashed my way to 6120 points as a giant lizard!\"", output);
+		Assert.Contains("Text: No internet connection.", Screens(output)[2]);
+	}
+
+	[Fact]
+	public void CompletingLondonStageCWinsTheGameUntilContinue()
+	{
+		string[] screens = Play(Phone(Paid + "unlocked_london=1;london_stage01_highscore=100;london_stage02_highscore=100;", "i\tfirst_start\t1"),
+			Commands("wait 1", "tap MainMenu play", "wait 1", "tap GameModes worldrampage", "wait 2", "tap StageSelect london", "wait 1",
+			"tap StageSelect stage03", "wait 7.5667", "hold roar 0.1", "wait 0.8333", "hold jump 0.3", "wait 3.0667", "hold jump 0.3", "wait 2.9667",
+			"hold roar 0.1", "wait 0.7667", "hold jump 0.3", "wait 3", "hold jump 0.3", "wait 2.9", "hold roar 0.1", "wait 0.7333", "hold jump 0.3",
+			"wait 10.1667", "show", "tap EndScreen game_won_continue", "wait 1", "show"));
+		Assert.Contains("LevelName: London Stage C completed", screens[0]);
+		Assert.Contains("You have flattened the whole world!", screens[0]);
+		Assert.DoesNotContain("You have flattened the whole world!", screens[1]);
 	}
 }
