@@ -139,4 +139,50 @@ public class StageTests
 		Assert.Contains("You have flattened the whole world!", screens[0]);
 		Assert.DoesNotContain("You have flattened the whole world!", screens[1]);
 	}
+
+	static readonly string[] ToEndless = { "wait 1", "tap MainMenu play", "wait 1", "tap GameModes feedingfrenzy", "wait 1" };
+
+	[Fact]
+	public void EndlessStartsAChapterWithTheHighscoreAsChallenge()
+	{
+		string phone = Phone(Paid + "endless_easy_highscore=520;", "i\tfirst_start\t1");
+		string[] screens = Play(phone, ToEndless, Commands("tap GameModes easy", "wait 4", "show"));
+		Assert.Contains("ChallengeText: Beat your best: 520 points", screens[0]);
+		Assert.Contains("ChallengeCount: 520", screens[0]);
+		Assert.Contains("Score: 0", screens[0]);
+
+		screens = Play(phone, ToEndless, Commands("tap GameModes normal", "wait 4", "show"));
+		Assert.Contains("Multiplier: x1", screens[0]);
+		Assert.Contains("ChallengeCount: 0", screens[0]);
+	}
+
+	[Fact]
+	public void EndlessChapterEndTurnsTailsIntoMultiplierShowsTheCrossOverAndCarriesOn()
+	{
+		string[] screens = Play(Phone(Paid, "i\tfirst_start\t1"), ToEndless, Commands("tap GameModes easy", "wait 12.3667", "hold roar 0.1",
+			"wait 1.6333", "hold jump 0.3", "wait 5.3667", "hold jump 0.3", "wait 4.6333", "hold roar 0.1", "wait 1.5667", "hold jump 0.3", "wait 5.1333",
+			"hold jump 0.3", "wait 4.4333", "hold roar 0.1", "wait 1.5333", "hold jump 0.3", "wait 4.9333", "hold jump 0.3", "wait 4.3", "hold roar 0.1",
+			"wait 1.4333", "hold jump 0.3", "wait 6.7667", "show", "wait 3.6", "show", "wait 5", "show"));
+		Assert.Contains("Multiplier: x1", screens[0]);
+		Assert.Contains("DistanceValue: 0.9", screens[1]);
+		Assert.Contains("ScoreValue: 240", screens[1]);
+		Assert.Contains("LastCity: Next city: ", screens[1]);
+		Assert.Contains("NextCity: Last city: ", screens[1]);
+		Assert.Contains("Score: 240", screens[2]);
+		Assert.Contains("Multiplier: x4", screens[2]);
+	}
+
+	[Fact]
+	public void EndlessGameOverShowsTheEndlessResultsAndPlaysAgain()
+	{
+		string[] screens = Play(Phone(Paid, "i\tfirst_start\t1"), ToEndless, Commands("tap GameModes easy", "wait 40", "show",
+			"tap StageMenu statistics", "wait 2", "show", "tap Statistics leave_statistics", "wait 2", "tap StageMenu playagain", "wait 4", "show"));
+		Assert.Contains("GameOverHeader: Game Over", screens[0]);
+		Assert.Contains("Multiplier: x1", screens[0]);
+		Assert.Contains("ScoreTrophy: [new highscore]", screens[0]);
+		Assert.Contains("TimeTrophy: [longest run]", screens[0]);
+		Assert.Contains("difficulty: Difficulty", screens[0]);
+		Assert.Contains("Most cities in one run", screens[1]);
+		Assert.Contains("Score: 0", screens[2]);
+	}
 }
