@@ -18,16 +18,9 @@ public class StageRuleTests : IDisposable
 		ObjectPool.Instance.Clear();
 	}
 
-	/// <summary>Destroys the scenes as the engine would (their scripts leave the purchase events), then forgets them.</summary>
+	/// <summary>Destroys the scenes (their scripts leave the purchase events).</summary>
 	public void Dispose()
 	{
-		foreach (GameObject go in Engine.AllObjects)
-		{
-			if (go.transform.parent == null)
-			{
-				UnityEngine.Object.DestroyImmediate(go);
-			}
-		}
 		Engine.Reset();
 	}
 

@@ -69,10 +69,11 @@ namespace UnityEngine
 			PlayerPrefs.Save();
 		}
 
-		// Forgets every object, pending work, log and clock (registered scenes stay); PlayerPrefs reload from file.
+		// Destroys every object (OnDestroy sent, so scripts drop their static event handlers), forgets pending work,
+		// log and clock (registered scenes stay); PlayerPrefs reload from file.
 		public static void Reset()
 		{
-			foreach (var g in objects.ToArray()) Kill(g, false);
+			foreach (var g in objects.ToArray()) Kill(g, true);
 			objects.Clear(); doomed.Clear(); loads.Clear(); routines.Clear(); pressed.Clear(); down.Clear(); Log.Clear();
 			FrameCount = ExceptionCount = 0; QuitRequested = false; LoadedLevelName = null; Touches = new Touch[0];
 			Time.time = Time.deltaTime = realTime = 0; Time.timeScale = 1; PlayerPrefs.prefs = null;
