@@ -28,6 +28,7 @@ public class FPS : MonoBehaviour {
 	
 	void Update()
 	{
+		if( Time.deltaTime <= 0 ) return;	// paused (timeScale 0): no frame time, and 0/0 showed "NaN FPS" after the pause
 		timeleft -= Time.deltaTime;
 		accum += Time.timeScale/Time.deltaTime;
 		++frames;
