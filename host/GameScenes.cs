@@ -132,6 +132,7 @@ static class GameScenes
 		ZillaController zilla = Build.Add<ZillaController>(player);
 		AnimateColor colors = Build.Add<AnimateColor>(player);
 		Build.Add<LandmarkScript>(player);
+		Build.Add<BoxCollider>(Marker("PhysicCollision", player, 0.5f, 1)).size = new Vector3(2, 2, 10);   // pushes the debris
 
 		GameObject size = Build.Obj("ZillaSize", player);
 		Clips(size, "SizeUp", "SizeDown");
@@ -181,12 +182,13 @@ static class GameScenes
 		zilla.crashBubble = Clips(Build.Obj("CrashBubble", hud), "Popup");
 		GameObject gameOver = Build.Text("GameOverText", hud).gameObject;
 		zilla.gameOverTextAnimation = Build.Slide(gameOver, false, "In");
-		GameObject lastLife = Build.Obj("LastLife", hud, typeof(MeshRenderer));
+		GameObject lastLife = Build.Obj("LastLife", hud, typeof(MeshRenderer), typeof(CriticalHealthDisplayAdjustment));
 		Clips(lastLife, "Idle", "Damage");
 		lastLife.active = false;
 		zilla.lastLifeObject = lastLife;
 		zilla.paralaxClouds = Paralax("ParalaxClouds", cameraObject);
 		zilla.paralayCity = Paralax("ParalaxCity", cameraObject);
+		Build.Add<FPS>(Build.Obj("FPS", hud, typeof(GUIText)));
 
 		// Challenge HUD: the icon with one child per challenge object, the info text and the counter.
 		GameObject challenge = Build.Obj("ChallengeHUD", hud);
@@ -251,6 +253,7 @@ static class GameScenes
 		GameObject go = Marker(name, cameraObject, 0, 2);
 		ParalaxLayer layer = Build.Add<ParalaxLayer>(go);
 		layer.scrollFactor = 0.05f;
+		Build.Add<ScaleToAspectRatio>(go);
 		Art("ParallaxLayer1", go, BootScene.Background[0], 0, 0);
 		Art("ParallaxLayer2", go, BootScene.Background[0], 20, 0);
 		return layer;

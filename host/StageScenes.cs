@@ -7,7 +7,7 @@ using UnityEngine;
 static class StageScenes
 {
 	internal const float Length = 64;
-	static readonly string[] Dangers = { "SwatTeam", "SwatVan", "Tank" };
+	static readonly string[] Dangers = { "SwatTeam", "SwatVan", "Tank", "Helicopter" };   // also the ids of their danger sounds
 
 	internal static void Register()
 	{
@@ -51,6 +51,17 @@ static class StageScenes
 	{
 		PropScript prop = Build.Add<PropScript>(GameScenes.Art(name, layer, BootScene.Universal[1], x, y));
 		Setup(prop, category, hurting, new Vector3(1, 1, 1));
+		if (hurting)
+		{
+			AudioScript sound = Build.Add<AudioScript>(Build.Obj("DangerSound", prop.gameObject, typeof(AudioSource)));
+			sound.clips = new AudioClip[] { new AudioClip() };
+			sound.id = System.Array.IndexOf(Dangers, name);
+		}
+		else
+		{
+			// The debris of a smash flies in front of the lizard (z), out of its controller's way.
+			Build.Obj("Physics", prop.gameObject, typeof(BoxCollider), typeof(Rigidbody), typeof(PhysicsObjects)).transform.localPosition = new Vector3(0, 0, -1.5f);
+		}
 		return prop;
 	}
 
