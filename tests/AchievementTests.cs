@@ -74,26 +74,19 @@ public class AchievementTests
 /// <summary>Achievements and leaderboards played through the host and the OpenFeint stand-in.</summary>
 public class AchievementHostTests
 {
-	static string Run(string phone, params string[] commands)
-	{
-		string output = Player.Play(phone, commands);
-		Assert.DoesNotContain("EXCEPTION", output);
-		return output;
-	}
-
 	[Fact]
 	public void MainMenuButtonsSelectOpenFeintResendWhatIsStoredAndOpenTheDashboardAndTheChoiceStays()
 	{
 		string phone = Player.NewPhone();
 		File.WriteAllLines(phone, new[] { "s\tselected_achievement_plugin\tNone", "i\tAchievements_6\t1", "i\tleaderboard_moscow\t500" });
-		string output = Run(phone, "wait 1", "tap MainMenu achievements");
+		string output = Player.Play(phone, "wait 1", "tap MainMenu achievements");
 		string start = output.Substring(0, output.IndexOf("> tap"));
 		Assert.Contains("no achievement plugin: nothing to authenticate at", start);
 		Assert.DoesNotContain("OpenFeint", start);
 		Assert.Contains("---- INIT OpenFeint ----", output);
 		Assert.Contains("OpenFeint dashboard of local_player: scores [2001:500], achievements [1006]", output);
 
-		output = Run(phone, "wait 1", "tap MainMenu openfeint", "tap MainMenu highscores");
+		output = Player.Play(phone, "wait 1", "tap MainMenu openfeint", "tap MainMenu highscores");
 		start = output.Substring(0, output.IndexOf("> tap"));
 		Assert.Contains("OpenFeint: local_player logged in", start);
 		Assert.Equal(2, Regex.Matches(output, "OpenFeint: score 500 submitted to leaderboard 2001").Count);
@@ -110,7 +103,7 @@ public class AchievementHostTests
 		commands = commands.Concat(Enumerable.Repeat("tap StageSelect continue_help", 6))
 			.Concat(Enumerable.Repeat(new[] { "hold jump 0.4", "wait 1" }, 21).SelectMany(c => c))
 			.Concat(new[] { "wait 6", "show", "tap StageMenu achievements", "tap StageMenu highscores" }).ToArray();
-		string output = Run(phone, commands);
+		string output = Player.Play(phone, commands);
 		string score = Regex.Match(output, "OpenFeint: score (\\d+) submitted to leaderboard 2000").Groups[1].Value;
 		Assert.Contains("TextHighscore: " + score, Player.LastScreen(output));
 		Assert.Contains("OpenFeint: achievement 1006 unlocked", output);

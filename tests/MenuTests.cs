@@ -12,35 +12,6 @@ public class MenuTests
 {
 	const string Paid = "full_version=1;";
 
-	/// <summary>A phone whose prefs hold these statistics (name=value;...) and prefs lines (i|f|s TAB key TAB value).</summary>
-	static string Phone(string statistics, params string[] prefs)
-	{
-		string phone = Player.NewPhone();
-		File.WriteAllLines(phone, prefs);
-		File.AppendAllText(phone, "s\tstatistics\t" + statistics + "\n");
-		return phone;
-	}
-
-	static string Run(string phone, params string[] commands)
-	{
-		string output = Player.Play(phone, commands);
-		Assert.DoesNotContain("EXCEPTION", output);
-		return output;
-	}
-
-	/// <summary>What each "show" printed, in order.</summary>
-	static string[] Screens(string output)
-	{
-		string[] parts = output.Split("> show");
-		string[] screens = new string[parts.Length - 1];
-		for (int i = 1; i < parts.Length; i++)
-		{
-			int end = parts[i].IndexOf("\n> ");
-			screens[i - 1] = end < 0 ? parts[i] : parts[i].Substring(0, end);
-		}
-		return screens;
-	}
-
 	static int Count(string screen, string text)
 	{
 		return screen.Split(text).Length - 1;
@@ -69,7 +40,7 @@ public class MenuTests
 		string phone = Player.NewPhone();
 		for (int start = 0; start < 2; start++)
 		{
-			string output = Run(phone, "wait 1", "show");
+			string output = Player.Play(phone, "wait 1", "show");
 			Assert.Contains("Tapjoy: init", output);
 			Assert.Contains("statistics loaded", output);
 			Assert.Contains("menu loaded", output);
@@ -83,7 +54,7 @@ public class MenuTests
 	[Fact]
 	public void MainMenuOpensGameModesSettingsAndStatistics()
 	{
-		string[] screens = Screens(Run(Player.NewPhone(), "wait 1", "tap MainMenu play", "wait 1", "show", "key Escape", "wait 1",
+		string[] screens = Player.Screens(Player.Play(Player.NewPhone(), "wait 1", "tap MainMenu play", "wait 1", "show", "key Escape", "wait 1",
 			"tap MainMenu settings", "wait 1", "show", "key Escape", "wait 1", "tap MainMenu statistics", "wait 1", "show"));
 		Assert.Contains("worldrampage: World rampage", screens[0]);
 		Assert.DoesNotContain("play: Play", screens[0]);
@@ -96,7 +67,7 @@ public class MenuTests
 	[Fact]
 	public void HelpScreensContinueToTheEnd()
 	{
-		string[] screens = Screens(Run(Player.NewPhone(), "wait 1", "tap MainMenu show_helpscreens", "wait 1", "show",
+		string[] screens = Player.Screens(Player.Play(Player.NewPhone(), "wait 1", "tap MainMenu show_helpscreens", "wait 1", "show",
 			"tap MainMenu continue_help", "tap MainMenu continue_help", "tap MainMenu continue_help", "tap MainMenu continue_help",
 			"tap MainMenu continue_help", "show", "tap MainMenu continue_help", "wait 1", "show"));
 		Assert.Contains("HelpText: Tap JUMP", screens[0]);
@@ -109,10 +80,10 @@ public class MenuTests
 	[Fact]
 	public void MoreGamesAsksTheAdsOnlineAndShowsTheNoInternetPopupOffline()
 	{
-		string output = Run(Player.NewPhone(), "wait 1", "tap MainMenu more_games", "net off", "tap MainMenu more_games", "wait 1", "show",
+		string output = Player.Play(Player.NewPhone(), "wait 1", "tap MainMenu more_games", "net off", "tap MainMenu more_games", "wait 1", "show",
 			"tap NoInternetPopup noconnectionclose", "wait 1", "show");
 		Assert.Contains("ChartBoost: more games page", output);
-		string[] screens = Screens(output);
+		string[] screens = Player.Screens(output);
 		Assert.Contains("No internet connection.", screens[0]);
 		Assert.DoesNotContain("No internet connection.", screens[1]);
 	}
@@ -120,27 +91,27 @@ public class MenuTests
 	[Fact]
 	public void BannerOpensThePurchasePopupLinksOpenTheirPagesQuitAndBackKeyLeave()
 	{
-		string output = Run(Player.NewPhone(), "wait 1", "tap MainMenu purchasebanner", "wait 1", "show", "tap PurchasePopup purchaseback",
+		string output = Player.Play(Player.NewPhone(), "wait 1", "tap MainMenu purchasebanner", "wait 1", "show", "tap PurchasePopup purchaseback",
 			"tap MainMenu facebook", "tap MainMenu twitter", "tap MainMenu facebookcode", "tap MainMenu quit", "show");
 		Assert.Contains("InfoLine1: Get the full game!", Player.LastScreen(output));
 		Assert.Contains("OpenURL http://social.promo.example/facebook", output);
 		Assert.Contains("OpenURL http://social.promo.example/twitter", output);
 		Assert.DoesNotContain("code.promo", output);
 		Assert.Contains("Application.Quit", output);
-		Assert.Single(Screens(output));
+		Assert.Single(Player.Screens(output));
 
-		output = Run(Phone("", "s\tpromotion_code\t1234567890"), "wait 1", "tap MainMenu facebookcode");
+		output = Player.Play(Player.Phone("", "s\tpromotion_code\t1234567890"), "wait 1", "tap MainMenu facebookcode");
 		Assert.Contains("OpenURL http://code.promo.example?code=1234-5678-90", output);
 
-		output = Run(Player.NewPhone(), "wait 1", "key Escape", "show");
+		output = Player.Play(Player.NewPhone(), "wait 1", "key Escape", "show");
 		Assert.Contains("Application.Quit", output);
-		Assert.Empty(Screens(output));
+		Assert.Empty(Player.Screens(output));
 	}
 
 	[Fact]
 	public void GameModesOpenTheWorldMapAndLockTheEndlessMode()
 	{
-		string[] screens = Screens(Run(Player.NewPhone(), "wait 1", "tap MainMenu play", "wait 1", "show", "tap GameModes feedingfrenzy", "wait 1", "show",
+		string[] screens = Player.Screens(Player.Play(Player.NewPhone(), "wait 1", "tap MainMenu play", "wait 1", "show", "tap GameModes feedingfrenzy", "wait 1", "show",
 			"key Escape", "wait 1", "show", "tap GameModes worldrampage", "wait 2", "show", "tap StageSelect back", "wait 1", "tap GameModes back", "wait 1", "show"));
 		Assert.Contains("feedingfrenzy: Unlock full game", screens[0]);
 		Assert.Contains("IcoLocked: [locked]", screens[0]);
@@ -155,10 +126,10 @@ public class MenuTests
 	[Fact]
 	public void BoughtEndlessModeGoesThroughTheDifficultyPanelToTheStage()
 	{
-		string output = Run(Phone(Paid, "i\tfirst_start\t1"), "wait 1", "tap MainMenu play", "wait 1", "show", "tap GameModes feedingfrenzy", "wait 1", "show",
+		string output = Player.Play(Player.Phone(Paid, "i\tfirst_start\t1"), "wait 1", "tap MainMenu play", "wait 1", "show", "tap GameModes feedingfrenzy", "wait 1", "show",
 			"tap GameModes back", "wait 1", "show", "tap GameModes feedingfrenzy", "wait 1", "key Escape", "wait 1", "show",
 			"tap GameModes feedingfrenzy", "wait 1", "tap GameModes normal", "wait 3");
-		string[] screens = Screens(output);
+		string[] screens = Player.Screens(output);
 		Assert.Contains("feedingfrenzy: Endless", screens[0]);
 		Assert.DoesNotContain("[locked]", screens[0]);
 		Assert.Contains("normal: Normal", screens[1]);
@@ -171,8 +142,8 @@ public class MenuTests
 	[Fact]
 	public void WorldMapShowsUnlockedCitiesHighscoresChallengesAndLocks()
 	{
-		string phone = Phone("unlocked_paris=1;unlocked_moscow=1;paris_stage01_highscore=1234;challenge_paris_stage01=1;");
-		string[] screens = Screens(Run(phone, Then(ToWorldMap, "show", "tap StageSelect tokyo", "tap StageSelect paris", "wait 1", "show",
+		string phone = Player.Phone("unlocked_paris=1;unlocked_moscow=1;paris_stage01_highscore=1234;challenge_paris_stage01=1;");
+		string[] screens = Player.Screens(Player.Play(phone, Then(ToWorldMap, "show", "tap StageSelect tokyo", "tap StageSelect paris", "wait 1", "show",
 			"tap StageSelect worldmap", "wait 1", "tap StageSelect moscow", "wait 1", "show", "tap StageSelect stage02", "wait 1", "show",
 			"tap PurchasePopup purchaseback", "key Escape", "wait 1", "show", "key Escape", "wait 1", "show")));
 		Assert.Contains("[path to moscow]", screens[0]);
@@ -198,9 +169,9 @@ public class MenuTests
 	{
 		string[] continues = new string[6];
 		Array.Fill(continues, "tap StageSelect continue_help");
-		string output = Run(Player.NewPhone(), Then(Then(ToWorldMap, "tap StageSelect paris", "wait 1", "tap StageSelect stage01", "wait 1.5", "show"),
+		string output = Player.Play(Player.NewPhone(), Then(Then(ToWorldMap, "tap StageSelect paris", "wait 1", "tap StageSelect stage01", "wait 1.5", "show"),
 			Then(continues, "wait 0.5", "show", "wait 2")));
-		string[] screens = Screens(output);
+		string[] screens = Player.Screens(output);
 		Assert.Contains("HelpText: Tap JUMP", screens[0]);
 		Assert.Contains("continue_help: Continue", screens[0]);
 		Assert.Contains("HelpText: Every stage has a challenge", screens[1]);
@@ -212,13 +183,13 @@ public class MenuTests
 	public void PurchasePopupBuysNothingClosesAndRewardsNothing()
 	{
 		string phone = Player.NewPhone();
-		string output = Run(phone, "wait 1", "tap MainMenu purchasebanner", "wait 1", "tap PurchasePopup buy", "wait 1", "show",
+		string output = Player.Play(phone, "wait 1", "tap MainMenu purchasebanner", "wait 1", "tap PurchasePopup buy", "wait 1", "show",
 			"tap MainMenu purchasebanner", "wait 1", "tap PurchasePopup getreward", "key Escape", "wait 1", "show",
 			"tap MainMenu play", "wait 1", "tap GameModes feedingfrenzy", "wait 1", "tap PurchasePopup purchaseback", "wait 1", "show");
 		Assert.Contains("billing: purchase of 1 x full_version requested", output);
 		Assert.Contains("purchase of last item failed", output);
 		Assert.Contains("reward server: GET", output);
-		string[] screens = Screens(output);
+		string[] screens = Player.Screens(output);
 		Assert.DoesNotContain("buy: Buy", screens[0]);
 		Assert.Contains("purchasebanner: Unlock full game", screens[0]);
 		Assert.DoesNotContain("buy: Buy", screens[1]);
@@ -230,8 +201,8 @@ public class MenuTests
 	[Fact]
 	public void BoughtFullVersionDropsBannersAndStageLocks()
 	{
-		string phone = Phone(Paid + "unlocked_paris=1;unlocked_moscow=1;moscow_stage01_highscore=10;");
-		string[] screens = Screens(Run(phone, Then(ToWorldMap, "show", "tap StageSelect moscow", "wait 1", "show")));
+		string phone = Player.Phone(Paid + "unlocked_paris=1;unlocked_moscow=1;moscow_stage01_highscore=10;");
+		string[] screens = Player.Screens(Player.Play(phone, Then(ToWorldMap, "show", "tap StageSelect moscow", "wait 1", "show")));
 		Assert.DoesNotContain("purchasebanner", screens[0]);
 		Assert.Contains("stage02: Stage B", screens[1]);
 		Assert.Equal(1, Count(screens[1], "IcoLocked"));
@@ -241,10 +212,10 @@ public class MenuTests
 	public void SoundAndMusicTogglesShowAndStay()
 	{
 		string phone = Player.NewPhone();
-		string screen = Player.LastScreen(Run(phone, "wait 1", "tap MainMenu settings", "wait 1", "tap Settings toggle_music", "show"));
+		string screen = Player.LastScreen(Player.Play(phone, "wait 1", "tap MainMenu settings", "wait 1", "tap Settings toggle_music", "show"));
 		Assert.Contains("IcoSoundOn: [on]", screen);
 		Assert.Contains("IcoMusicOff: [off]", screen);
-		screen = Player.LastScreen(Run(phone, "wait 1", "tap MainMenu settings", "wait 1", "tap Settings toggle_sound", "show"));
+		screen = Player.LastScreen(Player.Play(phone, "wait 1", "tap MainMenu settings", "wait 1", "tap Settings toggle_sound", "show"));
 		Assert.Contains("IcoSoundOff: [off]", screen);
 		Assert.Contains("IcoMusicOff: [off]", screen);
 		Assert.Contains("f\tmusic_volume\t-1", File.ReadAllText(phone));
@@ -254,9 +225,9 @@ public class MenuTests
 	public void ControlsApplyAfterTheConfirmation()
 	{
 		string phone = Player.NewPhone();
-		string output = Run(phone, "wait 1", "tap MainMenu settings", "wait 1", "tap Settings controls", "wait 1", "tap Settings inverted",
+		string output = Player.Play(phone, "wait 1", "tap MainMenu settings", "wait 1", "tap Settings controls", "wait 1", "tap Settings inverted",
 			"wait 1", "show", "wait 1", "show", "tap Settings controls", "wait 1", "show", "tap Settings TwoHanded", "wait 2", "quit");
-		string[] screens = Screens(output);
+		string[] screens = Player.Screens(output);
 		Assert.Contains("IcoSelected_inverted", screens[0]);
 		Assert.Contains("back_from_controlsselection", screens[0]);
 		Assert.DoesNotContain("back_from_controlsselection", screens[1]);
@@ -275,7 +246,7 @@ public class MenuTests
 		for (int i = 0; i < languages.Length; i++)
 		{
 			string language = languages[i];
-			string[] screens = Screens(Run(phone, "wait 1", "tap MainMenu settings", "wait 1", "tap Settings language", "wait 1", "show",
+			string[] screens = Player.Screens(Player.Play(phone, "wait 1", "tap MainMenu settings", "wait 1", "tap Settings language", "wait 1", "show",
 				"tap Settings " + language, "wait 1", "show", "tap MainMenu show_helpscreens", "wait 1", "tap MainMenu purchasebanner", "wait 1", "show"));
 			Assert.Contains("IcoSelected_" + (i == 0 ? "eng" : languages[i - 1]), screens[0]);
 			Assert.Equal(1, Count(screens[0], "IcoSelected"));
@@ -288,15 +259,15 @@ public class MenuTests
 	[Fact]
 	public void ResetCancelKeepsAndConfirmClearsProgressButNotLanguageControlsOrPurchase()
 	{
-		string phone = Phone(Paid + "unlocked_paris=1;unlocked_moscow=1;paris_stage01_highscore=1234;", "s\tlanguage\tger", "s\tTakenControl\tTwoHanded");
+		string phone = Player.Phone(Paid + "unlocked_paris=1;unlocked_moscow=1;paris_stage01_highscore=1234;", "s\tlanguage\tger", "s\tTakenControl\tTwoHanded");
 		string[] reset = { "wait 1", "tap MainMenu settings", "wait 1", "tap Settings reset", "wait 1", "show", "tap Settings back", "tap Settings resetcancel",
 			"wait 1", "key Escape", "wait 1", "tap MainMenu play", "wait 1", "tap GameModes worldrampage", "wait 2", "show" };
-		string[] screens = Screens(Run(phone, reset));
+		string[] screens = Player.Screens(Player.Play(phone, reset));
 		Assert.Contains("Gesamten Fortschritt löschen?", screens[0]);
 		Assert.Contains("ButtonText: Moskau", screens[1]);
 
 		reset[7] = "tap Settings resetconfirm";
-		screens = Screens(Run(phone, Then(reset, "tap StageSelect paris", "wait 1", "show", "quit")));
+		screens = Player.Screens(Player.Play(phone, Then(reset, "tap StageSelect paris", "wait 1", "show", "quit")));
 		Assert.Contains("ButtonText: Paris", screens[1]);
 		Assert.DoesNotContain("Moskau", screens[1]);
 		Assert.Contains("TextHighscore: Noch keine Punkte", screens[2]);
@@ -310,9 +281,9 @@ public class MenuTests
 	[Fact]
 	public void CreditsScrollAndCloseFlipScreenRestoreAndBack()
 	{
-		string output = Run(Player.NewPhone(), "wait 1", "tap MainMenu settings", "wait 1", "tap Settings credits", "wait 1", "show", "key Escape", "wait 1", "show",
+		string output = Player.Play(Player.NewPhone(), "wait 1", "tap MainMenu settings", "wait 1", "tap Settings credits", "wait 1", "show", "key Escape", "wait 1", "show",
 			"tap Settings credits", "wait 5", "show", "tap Settings flipscreen", "tap Settings restore", "tap Settings back", "wait 1", "show");
-		string[] screens = Screens(output);
+		string[] screens = Player.Screens(output);
 		Assert.Contains("CreditText: Credits /  / Programming", screens[0]);
 		Assert.Contains("toggle_music", screens[1]);
 		Assert.DoesNotContain("CreditText", screens[1]);
@@ -326,11 +297,11 @@ public class MenuTests
 	[Fact]
 	public void StatisticsShowWhatWasTrackedScrollAndClose()
 	{
-		string phone = Phone("unlocked_paris=1;gametime_played=3725;distance_run=12345;jump_count=17;powerup_star=2;destroyed_swat_van=3;endlessrun_games_played=4;",
+		string phone = Player.Phone("unlocked_paris=1;gametime_played=3725;distance_run=12345;jump_count=17;powerup_star=2;destroyed_swat_van=3;endlessrun_games_played=4;",
 			"s\tworld_rampage_alltime_visited_cities\t0_0_0_6_0_0_0_0");
-		string output = Run(phone, "wait 1", "tap MainMenu statistics", "wait 1", "show", "tap Statistics leave_statistics", "wait 1", "show",
+		string output = Player.Play(phone, "wait 1", "tap MainMenu statistics", "wait 1", "show", "tap Statistics leave_statistics", "wait 1", "show",
 			"tap MainMenu statistics", "wait 1", "key Escape", "wait 1", "show", "tap MainMenu statistics", "wait 30", "show");
-		string[] screens = Screens(output);
+		string[] screens = Player.Screens(output);
 		Assert.Contains("Left: General /  / Game completed", screens[0]);
 		Assert.Contains("Right:   /  / 0.0X /  / 01:02:05 / 12.3 / 0 / 17 / ", screens[0]);
 		Assert.Contains("Sydney", screens[0]);

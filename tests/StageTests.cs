@@ -25,37 +25,15 @@ public class StageTests
 		"hold roar 0.1", "wait 1.2667", "hold jump 0.3", "wait 11.5", "show",
 	};
 
-	static string Phone(string statistics, params string[] prefs)
-	{
-		string phone = Player.NewPhone();
-		File.WriteAllLines(phone, prefs);
-		File.AppendAllText(phone, "s\tstatistics\t" + statistics + "\n");
-		return phone;
-	}
-
 	/// <summary>Plays the command lists one after another; returns what each "show" printed.</summary>
 	static string[] Play(string phone, params string[][] commands)
 	{
-		return Screens(Run(phone, commands));
+		return Player.Screens(Run(phone, commands));
 	}
 
 	static string Run(string phone, params string[][] commands)
 	{
-		string output = Player.Play(phone, Array.ConvertAll(commands, c => string.Join("\n", c)));
-		Assert.DoesNotContain("EXCEPTION", output);
-		return output;
-	}
-
-	static string[] Screens(string output)
-	{
-		string[] parts = output.Split("> show");
-		string[] screens = new string[parts.Length - 1];
-		for (int i = 1; i < parts.Length; i++)
-		{
-			int end = parts[i].IndexOf("\n> ");
-			screens[i - 1] = end < 0 ? parts[i] : parts[i].Substring(0, end);
-		}
-		return screens;
+		return Player.Play(phone, Array.ConvertAll(commands, c => string.Join("\n", c)));
 	}
 
 	static string[] Commands(params string[] commands)
@@ -96,16 +74,16 @@ public class StageTests
 	[Fact]
 	public void ResultsSaveTheHighscoreUnlockStageBReportAchievementsAndRemindOfEndlessAfterTwoDeaths()
 	{
-		string output = Run(Phone("", "s\tperfect_stages\t011111111100000000000000"), FirstStartOfParisA, CleanParisA,
+		string output = Run(Player.Phone("", "s\tperfect_stages\t011111111100000000000000"), FirstStartOfParisA, CleanParisA,
 			Commands("tap StageMenu worldmap", "wait 2", "tap StageSelect paris", "wait 1", "show"));
-		string[] screens = Screens(output);
+		string[] screens = Player.Screens(output);
 		Assert.Contains("CompletedHeader: Stage completed!", screens[1]);
 		Assert.Contains("IcoChecker: [challenge done]", screens[1]);
 		Assert.Contains("OpenFeint: achievement", output);
 		Assert.Contains("TextHighscore: 6120", screens[2]);
 		Assert.Contains("stage02: Stage B\n  score: [score]\n  IcoCross: [challenge open]\n  TextHighscore: No score yet", screens[2]);
 
-		screens = Play(Phone("player_death=1;", "i\tfirst_start\t1", "s\tlast_level\tparis_stage01"), Commands("wait 1", "tap MainMenu play",
+		screens = Play(Player.Phone("player_death=1;", "i\tfirst_start\t1", "s\tlast_level\tparis_stage01"), Commands("wait 1", "tap MainMenu play",
 			"wait 1", "tap GameModes worldrampage", "wait 2", "tap StageSelect paris", "wait 1", "tap StageSelect stage01", "wait 30", "show",
 			"tap StageMenu endless_mode_reminder_button_close", "wait 1", "show"));
 		Assert.Contains("GameOverHeader: Game Over", screens[0]);
@@ -116,21 +94,21 @@ public class StageTests
 	[Fact]
 	public void ResultsShareOnFacebookAndTwitterOrTellThatThereIsNoInternet()
 	{
-		string output = Run(Phone("", "s\tperfect_stages\t011111111100000000000000", "s\tselected_achievement_plugin\tNone"), FirstStartOfParisA, CleanParisA,
+		string output = Run(Player.Phone("", "s\tperfect_stages\t011111111100000000000000", "s\tselected_achievement_plugin\tNone"), FirstStartOfParisA, CleanParisA,
 			Commands("tap StageMenu facebookachievement", "tap StageMenu twitterachievement", "tap StageMenu achievementpopupconfirm", "wait 1",
 			"tap StageMenu facebook", "tap StageMenu twitter", "net off", "tap StageMenu twitter", "wait 1", "show"));
-		Assert.Contains("Text: Untouchable", Screens(output)[1]);
+		Assert.Contains("Text: Untouchable", Player.Screens(output)[1]);
 		Assert.Contains("Facebook: would post \"I unlocked the achievement \"Untouchable\"!\" http", output);
 		Assert.Contains("Twitter: would post \"I unlocked the achievement \"Untouchable\"!\"", output);
 		Assert.Contains("Facebook: post dialog for Demolition Dash http://game-site.example/goto/?76803 (A giant lizard is on the loose!)", output);
 		Assert.Contains("Twitter: would post \"I smashed my way to 6120 points as a giant lizard!\"", output);
-		Assert.Contains("Text: No internet connection.", Screens(output)[2]);
+		Assert.Contains("Text: No internet connection.", Player.Screens(output)[2]);
 	}
 
 	[Fact]
 	public void CompletingLondonStageCWinsTheGameUntilContinue()
 	{
-		string[] screens = Play(Phone(Paid + "unlocked_london=1;london_stage01_highscore=100;london_stage02_highscore=100;", "i\tfirst_start\t1"),
+		string[] screens = Play(Player.Phone(Paid + "unlocked_london=1;london_stage01_highscore=100;london_stage02_highscore=100;", "i\tfirst_start\t1"),
 			Commands("wait 1", "tap MainMenu play", "wait 1", "tap GameModes worldrampage", "wait 2", "tap StageSelect london", "wait 1",
 			"tap StageSelect stage03", "wait 7.5667", "hold roar 0.1", "wait 0.8333", "hold jump 0.3", "wait 3.0667", "hold jump 0.3", "wait 2.9667",
 			"hold roar 0.1", "wait 0.7667", "hold jump 0.3", "wait 3", "hold jump 0.3", "wait 2.9", "hold roar 0.1", "wait 0.7333", "hold jump 0.3",
@@ -145,7 +123,7 @@ public class StageTests
 	[Fact]
 	public void EndlessStartsAChapterWithTheHighscoreAsChallenge()
 	{
-		string phone = Phone(Paid + "endless_easy_highscore=520;", "i\tfirst_start\t1");
+		string phone = Player.Phone(Paid + "endless_easy_highscore=520;", "i\tfirst_start\t1");
 		string[] screens = Play(phone, ToEndless, Commands("tap GameModes easy", "wait 4", "show"));
 		Assert.Contains("ChallengeText: Beat your best: 520 points", screens[0]);
 		Assert.Contains("ChallengeCount: 520", screens[0]);
@@ -159,7 +137,7 @@ public class StageTests
 	[Fact]
 	public void EndlessChapterEndTurnsTailsIntoMultiplierShowsTheCrossOverAndCarriesOn()
 	{
-		string[] screens = Play(Phone(Paid, "i\tfirst_start\t1"), ToEndless, Commands("tap GameModes easy", "wait 12.3667", "hold roar 0.1",
+		string[] screens = Play(Player.Phone(Paid, "i\tfirst_start\t1"), ToEndless, Commands("tap GameModes easy", "wait 12.3667", "hold roar 0.1",
 			"wait 1.6333", "hold jump 0.3", "wait 5.3667", "hold jump 0.3", "wait 4.6333", "hold roar 0.1", "wait 1.5667", "hold jump 0.3", "wait 5.1333",
 			"hold jump 0.3", "wait 4.4333", "hold roar 0.1", "wait 1.5333", "hold jump 0.3", "wait 4.9333", "hold jump 0.3", "wait 4.3", "hold roar 0.1",
 			"wait 1.4333", "hold jump 0.3", "wait 6.7667", "show", "wait 3.6", "show", "wait 5", "show"));
@@ -175,7 +153,7 @@ public class StageTests
 	[Fact]
 	public void EndlessGameOverShowsTheEndlessResultsAndPlaysAgain()
 	{
-		string[] screens = Play(Phone(Paid, "i\tfirst_start\t1"), ToEndless, Commands("tap GameModes easy", "wait 40", "show",
+		string[] screens = Play(Player.Phone(Paid, "i\tfirst_start\t1"), ToEndless, Commands("tap GameModes easy", "wait 40", "show",
 			"tap StageMenu statistics", "wait 2", "show", "tap Statistics leave_statistics", "wait 2", "tap StageMenu playagain", "wait 4", "show"));
 		Assert.Contains("GameOverHeader: Game Over", screens[0]);
 		Assert.Contains("Multiplier: x1", screens[0]);
