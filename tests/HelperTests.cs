@@ -32,45 +32,9 @@ public class HelperTests : IDisposable
 		Engine.FrameStep = 1f / 30;
 	}
 
-	/// <summary>Runs host commands; returns what was printed.</summary>
-	static string Do(params string[] commands)
-	{
-		TextWriter console = Console.Out;
-		StringWriter output = new StringWriter();
-		Console.SetOut(output);
-		try
-		{
-			foreach (string command in commands)
-			{
-				Host.Execute(command);
-			}
-		}
-		finally
-		{
-			Console.SetOut(console);
-		}
-		Assert.Equal(0, Engine.ExceptionCount);
-		return output.ToString();
-	}
-
-	static void Boot()
-	{
-		TextWriter console = Console.Out;
-		Console.SetOut(TextWriter.Null);
-		Host.Boot(new string[0]);
-		Console.SetOut(console);
-	}
-
 	static ZillaController Stage(string city = "paris", string stage = "stage01")
 	{
-		Boot();
-		Do("wait 1");
-		PlayerPrefs.SetInt("first_start", 1);
-		SingletonPlayer.Instance.m_SelectedCity = city;
-		SingletonPlayer.Instance.m_SelectedStage = stage;
-		Application.LoadLevel("StartUp");
-		Do("wait 0.5");
-		ZillaController zilla = (ZillaController)GameObject.Find("ZillaControl").GetComponent(typeof(ZillaController));
+		ZillaController zilla = InProcess.Stage(city, stage, 0.5f);
 		RunTo(zilla, 2);   // swum in, running on the pier
 		return zilla;
 	}
@@ -102,21 +66,21 @@ public class HelperTests : IDisposable
 		Material clouds = Find("ParalaxClouds").transform.Find("ParallaxLayer1").renderer.material;
 		Func<float> offset = () => clouds.mainTextureOffset.x;
 		float start = offset();
-		Do("wait 1");
+		InProcess.Run(false, "wait 1");
 		Assert.Equal(start + 0.05f, offset(), 3);   // scrollFactor per second
-		Do("hold pause 0.1");
+		InProcess.Run(false, "hold pause 0.1");
 		float paused = offset();
-		Do("wait 1");
+		InProcess.Run(false, "wait 1");
 		Assert.Equal(paused, offset());
-		Do("tap PauseMenu continue", "wait 1");
+		InProcess.Run(false, "tap PauseMenu continue", "wait 1");
 		Assert.True(offset() > paused);
 		for (int i = 0; i < 4; i++)
 		{
 			zilla.LoseLife();
 		}
-		Do("wait 0.1");
+		InProcess.Run(false, "wait 0.1");
 		float over = offset();
-		Do("wait 1");
+		InProcess.Run(false, "wait 1");
 		Assert.Equal(over, offset());
 		Assert.Equal(1 + 800f / 480 * 0.5f - 0.5f, Find("ParalaxCity").transform.localScale.x, 4);
 	}
@@ -127,24 +91,24 @@ public class HelperTests : IDisposable
 		ZillaController zilla = Stage();
 		Material torso = Find("Torso").renderer.sharedMaterial;
 		Vector2 run = Uv("Torso");
-		Do("wait 0.1");
+		InProcess.Run(false, "wait 0.1");
 		Assert.NotEqual(run, Uv("Torso"));
 		Assert.Contains(Uv("Torso").y, new float[] { 1, 1 - 0.09375f });     // run frames 0-12: the first two rows
-		Do("hold jump 0.2");
+		InProcess.Run(false, "hold jump 0.2");
 		Assert.Equal(new Vector2(0.625f, 1 - 0.09375f), Uv("Torso"));      // frame 13
 		Assert.Equal(new Vector2(0, 1 - 0.1875f), Uv("Head"));             // head frame 48
 
 		zilla.LoseLife();
-		Do("wait 0.2");
+		InProcess.Run(false, "wait 0.2");
 		Assert.Equal(new Vector2(0.125f, 1 - 0.1875f), Uv("Head"));        // 50
 		Assert.True(torso.color.a < 1);                                     // alpha blink
-		Do("wait 2");
+		InProcess.Run(false, "wait 2");
 		Assert.Equal(Color.white, torso.color);
-		Do("hold roar 0.1");
+		InProcess.Run(false, "hold roar 0.1");
 		Assert.Equal(new Vector2(0.0625f, 1 - 0.1875f), Uv("Head"));       // 49
 
 		((PowerUpScript)Find("Star").GetComponent(typeof(PowerUpScript))).CustomCollusion();   // as the pool does on touching it
-		Do("wait 0.1");
+		InProcess.Run(false, "wait 0.1");
 		Assert.True(torso.color.r < 1 && torso.color.a == 1);                // white to black
 	}
 
@@ -155,12 +119,12 @@ public class HelperTests : IDisposable
 		Assert.Equal(Find("TailRoot").transform.position, Find("Tail1").transform.position);
 		Animation tail3 = Find("Tail3").animation, tail2 = Find("Tail2").animation;
 		zilla.LoseLife();
-		Do("wait 0.1");
+		InProcess.Run(false, "wait 0.1");
 		Assert.Equal("LiveLost", tail3.clip.name);
-		Do("wait 1");
+		InProcess.Run(false, "wait 1");
 		Assert.False(tail3.gameObject.active);
 		zilla.EnterSwimState();
-		Do("wait 2");
+		InProcess.Run(false, "wait 2");
 		Assert.Equal("ScoreMultiplier", tail2.clip.name);
 
 		Reset();
@@ -168,7 +132,7 @@ public class HelperTests : IDisposable
 		tail3 = Find("Tail3").animation;
 		zilla.LoseLife();
 		zilla.EnterSwimState();
-		Do("wait 3");
+		InProcess.Run(false, "wait 3");
 		Assert.Equal("Add", tail3.clip.name);
 		Assert.True(tail3.gameObject.active);
 	}
@@ -178,15 +142,15 @@ public class HelperTests : IDisposable
 	{
 		ZillaController zilla = Stage();
 		Engine.FrameStep = 1f / 60;   // a phone at 60 frames a second
-		Assert.Contains("FPS: 60.00 FPS / 60.00 FPS / 30.00 FPS", Do("wait 1", "show"));   // highest, last, lowest
+		Assert.Contains("FPS: 60.00 FPS / 60.00 FPS / 30.00 FPS", InProcess.Run(false, "wait 1", "show"));   // highest, last, lowest
 		Assert.Equal(Color.green, Find("FPS").guiText.material.color);
-		Assert.DoesNotContain("NaN FPS", Do("hold pause 0.1", "wait 1", "tap PauseMenu continue", "wait 0.5", "show"));
+		Assert.DoesNotContain("NaN FPS", InProcess.Run(false, "hold pause 0.1", "wait 1", "tap PauseMenu continue", "wait 0.5", "show"));
 		Engine.FrameStep = 1f / 8;
-		Assert.Contains("FPS: 60.00 FPS / 8.00 FPS / 8.00 FPS", Do("wait 1", "show"));
+		Assert.Contains("FPS: 60.00 FPS / 8.00 FPS / 8.00 FPS", InProcess.Run(false, "wait 1", "show"));
 		Assert.Equal(Color.red, Find("FPS").guiText.material.color);
 
 		zilla.LoseLife();
-		Assert.Contains("take 1,66667 scaling for health display", Do("wait 0.1"));   // 800x480
+		Assert.Contains("take 1,66667 scaling for health display", InProcess.Run(false, "wait 0.1"));   // 800x480
 		Assert.Equal(new Vector3(1.15f, 0.9f, 1), Find("LastLife").transform.localScale);
 	}
 
@@ -200,13 +164,13 @@ public class HelperTests : IDisposable
 		Engine.Frame();
 		Assert.True(tank.source.isPlaying);
 		Assert.Equal(-1, DangerSoundManager.Instance.TrackPlaySFX(tank.id, 1));   // its slot is taken
-		Do("hold pause 0.1");
+		InProcess.Run(false, "hold pause 0.1");
 		Assert.False(tank.source.isPlaying);
-		Do("tap PauseMenu continue");
+		InProcess.Run(false, "tap PauseMenu continue");
 		Assert.True(tank.source.isPlaying);
 
 		RunTo(zilla, tank.transform.position.x - 3.4f);
-		Do("hold roar 0.1", "wait 0.5");
+		InProcess.Run(false, "hold roar 0.1", "wait 0.5");
 		Assert.True(tank == null);
 		RunTo(zilla, helicopter.transform.position.x + 31);
 		Engine.Frame();
@@ -232,26 +196,26 @@ public class HelperTests : IDisposable
 	[Fact]
 	public void CityButtonShowsItsPressedImageWhileItsCityIsOpen()
 	{
-		Boot();
-		Do("wait 1", "tap MainMenu play", "wait 1", "tap GameModes worldrampage", "wait 2", "tap StageSelect paris", "wait 1");
+		InProcess.Run(true);
+		InProcess.Run(false, "wait 1", "tap MainMenu play", "wait 1", "tap GameModes worldrampage", "wait 2", "tap StageSelect paris", "wait 1");
 		Assert.Equal(new Vector2(0, 1 - 0.125f), Uv("Slot"));
-		Do("tap StageSelect worldmap", "wait 1");
+		InProcess.Run(false, "tap StageSelect worldmap", "wait 1");
 		Assert.Equal(new Vector2(0, 1), Uv("Slot"));
 	}
 
 	[Fact]
 	public void StatisticsDragScrollsByTheDisplayDensityOfTheDeviceWhoseApertureBlendsAreShown()
 	{
-		Boot();
-		Do("wait 1", "tap MainMenu statistics", "wait 1");
+		InProcess.Run(true);
+		InProcess.Run(false, "wait 1", "tap MainMenu statistics", "wait 1");
 		Assert.True(ApertureManager.Instance.m_BlendLeft.gameObject.active && ApertureManager.Instance.m_BlendRight.gameObject.active);
 		Transform text = Find("Columns").transform;
 		float start = text.localPosition.y;
-		Do("wait 0.5");
+		InProcess.Run(false, "wait 0.5");
 		float idle = text.localPosition.y - start;
 		start = text.localPosition.y;
 		Engine.Touches = new Touch[] { new Touch { phase = TouchPhase.Moved, deltaPosition = new Vector2(0, 20) } };
-		Do("wait 0.5");
+		InProcess.Run(false, "wait 0.5");
 		Engine.Touches = new Touch[0];
 		// a drag of 20 pixels a frame at scaled density 1 keeps the idle speed; the device's 1.5 is faster
 		Assert.True(text.localPosition.y - start > idle * 1.2f);

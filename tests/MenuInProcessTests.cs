@@ -20,31 +20,19 @@ public class MenuInProcessTests
 	/// <summary>Starts the host and runs the steps (commands, or actions of the test); returns what "show" printed, in order.</summary>
 	static string[] Play(params object[] steps)
 	{
-		TextWriter console = Console.Out;
-		StringWriter output = new StringWriter();
-		Console.SetOut(output);
-		try
+		string output = InProcess.Run(true);
+		foreach (object step in steps)
 		{
-			Host.Boot(new string[0]);
-			foreach (object step in steps)
+			if (step is Action action)
 			{
-				if (step is Action action)
-				{
-					action();
-				}
-				else
-				{
-					Host.Execute((string)step);
-				}
+				action();
+			}
+			else
+			{
+				output += InProcess.Run(false, (string)step);
 			}
 		}
-		finally
-		{
-			Console.SetOut(console);
-		}
-		Assert.DoesNotContain("EXCEPTION", output.ToString());
-		string[] parts = output.ToString().Split("> show");
-		return parts[1..];
+		return Player.Screens(output);
 	}
 
 	static void Results(MenuState state, string city, string stage)

@@ -56,37 +56,6 @@ public class StageRuleTests : IDisposable
 		return prop;
 	}
 
-	static void Boot(params string[] commands)
-	{
-		TextWriter console = Console.Out;
-		Console.SetOut(new StringWriter());
-		try
-		{
-			Host.Boot(new string[0]);
-			foreach (string command in commands)
-			{
-				Host.Execute(command);
-			}
-		}
-		finally
-		{
-			Console.SetOut(console);
-		}
-		Assert.Equal(0, Engine.ExceptionCount);
-	}
-
-	/// <summary>Boots and starts the stage straight away, as the world map does; returns the player after seconds.</summary>
-	static ZillaController Start(string city, string stage, float seconds)
-	{
-		Boot("wait 1");
-		PlayerPrefs.SetInt("first_start", 1);
-		SingletonPlayer.Instance.m_SelectedCity = city;
-		SingletonPlayer.Instance.m_SelectedStage = stage;
-		Application.LoadLevel("StartUp");
-		Engine.Run(seconds);
-		return (ZillaController)GameObject.Find("ZillaControl").GetComponent(typeof(ZillaController));
-	}
-
 	[Fact]
 	public void ObjectPoolWakesPropsAheadHitsThoseInTheBoxAndRetiresThoseBehind()
 	{
@@ -118,7 +87,7 @@ public class StageRuleTests : IDisposable
 	[Fact]
 	public void LevelEndTurnsEachTailLeftIntoBonusInStoryAndIntoMultiplierRegrowingTheTailsInEndless()
 	{
-		ZillaController zilla = Start("paris", "stage01", 0.5f);
+		ZillaController zilla = InProcess.Stage("paris", "stage01", 0.5f);
 		zilla.LoseLife();
 		zilla.LoseLife();
 		zilla.EnterSwimState();
@@ -128,7 +97,7 @@ public class StageRuleTests : IDisposable
 
 		Dispose();
 		Reset();
-		zilla = Start("endless", "easy", 0.5f);
+		zilla = InProcess.Stage("endless", "easy", 0.5f);
 		zilla.LoseLife();
 		zilla.EnterSwimState();
 		Engine.Run(3);
@@ -152,7 +121,7 @@ public class StageRuleTests : IDisposable
 			SingletonPlayer.Instance.Track("highscore", 60, false);
 			SingletonPlayer.Instance.Track("category_car", 8, false);
 			ZillaController.m_lifeCounterForAchievement = 1;
-			Boot("wait 2");
+			InProcess.Run(true, "wait 2");
 			ulong value;
 			Assert.Equal(done[i], SingletonPlayer.Instance.GetStatistic("challenge_paris_" + stages[i], out value));
 			Assert.Equal(kept[i], PlayerPrefs.GetInt("challenge_count_paris_" + stages[i]));
@@ -162,7 +131,7 @@ public class StageRuleTests : IDisposable
 	[Fact]
 	public void StageHighscoreIsKeptOnlyWhenCompletedAndBetter()
 	{
-		ZillaController zilla = Start("paris", "stage01", 5);
+		ZillaController zilla = InProcess.Stage("paris", "stage01", 5);
 		zilla.AddScore(50);
 		zilla.QuitStage();
 		Engine.Run(3);
@@ -172,7 +141,7 @@ public class StageRuleTests : IDisposable
 		Assert.Equal(50UL, value);
 
 		Dispose();
-		zilla = Start("paris", "stage01", 5);
+		zilla = InProcess.Stage("paris", "stage01", 5);
 		zilla.AddScore(30);
 		zilla.PlayerDied(false);
 		Engine.Run(3);
@@ -180,7 +149,7 @@ public class StageRuleTests : IDisposable
 		Assert.Equal(30UL, value);
 
 		Dispose();
-		zilla = Start("paris", "stage01", 5);
+		zilla = InProcess.Stage("paris", "stage01", 5);
 		zilla.AddScore(20);
 		zilla.PlayerDied(false);
 		Engine.Run(3);
@@ -192,7 +161,7 @@ public class StageRuleTests : IDisposable
 	[Fact]
 	public void EndlessChapterPicksAnEasyPierStartThenDifficultiesInTheChaptersBoundsAndCitiesByTheChaptersCity()
 	{
-		Boot("wait 1");
+		InProcess.Run(true, "wait 1");
 		SingletonPlayer.Instance.m_SelectedCity = "endless";
 		string[] southern = { "sydney", "rio_de_janeiro", "san_francisco" };
 		foreach (string difficulty in new string[] { "easy", "normal" })
@@ -236,7 +205,7 @@ public class StageRuleTests : IDisposable
 	[Fact]
 	public void EndlessProgressIsWrittenAtTheChapterEndAndReadByTheNextChapter()
 	{
-		ZillaController zilla = Start("endless", "normal", 1);
+		ZillaController zilla = InProcess.Stage("endless", "normal", 1);
 		zilla.AddScore(70);
 		zilla.EnterSwimState();
 		Engine.Run(8);
