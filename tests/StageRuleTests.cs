@@ -140,22 +140,20 @@ public class StageRuleTests : IDisposable
 		SingletonPlayer.Instance.GetStatistic("alltime_paris_stage01_highscore", out value);
 		Assert.Equal(50UL, value);
 
-		Dispose();
-		zilla = InProcess.Stage("paris", "stage01", 5);
-		zilla.AddScore(30);
-		zilla.PlayerDied(false);
-		Engine.Run(3);
-		SingletonPlayer.Instance.GetStatistic("paris_stage01_highscore", out value);
-		Assert.Equal(30UL, value);
-
-		Dispose();
-		zilla = InProcess.Stage("paris", "stage01", 5);
-		zilla.AddScore(20);
-		zilla.PlayerDied(false);
-		Engine.Run(3);
-		SingletonPlayer.Instance.GetStatistic("paris_stage01_highscore", out value);
-		Assert.Equal(30UL, value);
+		Assert.Equal(30UL, HighscoreAfterCompleting(30));
+		Assert.Equal(30UL, HighscoreAfterCompleting(20));
 		Assert.False(PlayerPrefs.HasKey("new_highscore"));
+	}
+
+	/// <summary>Paris stage A played again and completed with score; the stage highscore kept afterwards.</summary>
+	ulong HighscoreAfterCompleting(ulong score)
+	{
+		Dispose();
+		ZillaController zilla = InProcess.Stage("paris", "stage01", 5);
+		zilla.AddScore(score);
+		zilla.PlayerDied(false);
+		Engine.Run(3);
+		return SingletonPlayer.Instance.GetStatistic("paris_stage01_highscore");
 	}
 
 	[Fact]
