@@ -35,6 +35,7 @@ static class BootScene
 		Build.Obj("SoundManager", root, typeof(SoundManager));
 
 		Camera cam = Build.Add<Camera>(Build.Obj("MenuCamera", root));
+		cam.transform.localPosition = new Vector3(0, 0, -10);
 		runner.m_MainCamera = cam;
 
 		GameObject iris = Build.Obj("LoadingIris", root, typeof(Animation));

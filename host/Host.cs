@@ -1,8 +1,11 @@
 // The host's command language: each command stands for what a player does on the phone.
-//   tap <object> <parameter>   touch the button with that callback parameter inside the named (active) object,
-//                              or else any active button with that parameter which calls that object
+//   tap <object> <parameter>   one touch on the screen point of the button with that callback parameter inside the
+//                              named (active) object, or else of any active button with that parameter which calls
+//                              that object; the game's touch code decides what it hits. A button out of view or
+//                              covered by another collider is not touched.
 //   key Escape                 the back key
-//   hold <jump|roar|pause> <s> hold an in-game button for s seconds
+//   hold <jump|roar|pause> <s> a touch held on an in-game button for s seconds
+//   drag <dy>                  one touch in the middle of the screen moving dy pixels up (negative: down)
 //   wait <s>                   let s seconds pass
 //   show                       print the texts on screen (every active, rendered TextMesh and GUIText in view)
 //   net on|off                 switch the phone's internet connection
@@ -32,6 +35,9 @@ static class Host
 				case "--seed":
 					Engine.Seed(int.Parse(args[i + 1]));
 					break;
+				case "--orientation":
+					Engine.DeviceOrientation = args[i + 1] == "left" ? DeviceOrientation.LandscapeLeft : args[i + 1] == "right" ? DeviceOrientation.LandscapeRight : DeviceOrientation.FaceUp;
+					break;
 			}
 		}
 		BootScene.Register();
@@ -49,6 +55,12 @@ static class Host
 			return;
 		}
 		Console.WriteLine("> " + line.Trim());
+		float number = 0f;
+		if (words.Length > 2 && words[0] == "hold" && !Number(words[2], out number) || words.Length > 1 && (words[0] == "wait" || words[0] == "drag") && !Number(words[1], out number))
+		{
+			Console.WriteLine("not understood: " + line.Trim());
+			return;
+		}
 		switch (words[0])
 		{
 			case "tap":
@@ -59,10 +71,13 @@ static class Host
 				Engine.Frame();
 				break;
 			case "hold":
-				Hold(words[1], Seconds(words, 2, 0.1f));
+				Hold(words.Length > 1 ? words[1] : "", words.Length > 2 ? number : 0.1f);
 				break;
 			case "wait":
-				Engine.Run(Seconds(words, 1, 1f));
+				Engine.Run(words.Length > 1 ? number : 1f);
+				break;
+			case "drag":
+				Drag(number);
 				break;
 			case "show":
 				Show();
@@ -84,9 +99,9 @@ static class Host
 		}
 	}
 
-	static float Seconds(string[] words, int index, float fallback)
+	static bool Number(string word, out float number)
 	{
-		return words.Length > index ? float.Parse(words[index], CultureInfo.InvariantCulture) : fallback;
+		return float.TryParse(word, NumberStyles.Float, CultureInfo.InvariantCulture, out number);
 	}
 
 	static void Tap(string objectName, string parameter)
@@ -106,16 +121,23 @@ static class Host
 				buttons.Add(b);
 			}
 		}
+		string miss = null;
 		foreach (Component c in buttons)
 		{
 			ButtonScript button = (ButtonScript)c;
 			if (button.gameObject.active && string.Equals(button.m_CallbackParameter, parameter, StringComparison.OrdinalIgnoreCase))
 			{
-				Touch(button.gameObject, 0f);
-				return;
+				Camera cam = Showing(button.transform.position);
+				RaycastHit hit = new RaycastHit();
+				if (cam != null && Physics.Raycast(cam.ScreenPointToRay(cam.WorldToScreenPoint(button.transform.position)), out hit, 100f) && hit.collider.gameObject == button.gameObject)
+				{
+					Touch(cam.WorldToScreenPoint(button.transform.position), 0f);
+					return;
+				}
+				miss = miss ?? parameter + (cam == null ? " is not on screen" : hit.collider == null ? " is not hit" : " is covered: the touch hits " + hit.collider.name);
 			}
 		}
-		Console.WriteLine("no button " + parameter + " in " + objectName);
+		Console.WriteLine(miss ?? "no button " + parameter + " in " + objectName);
 	}
 
 	static void Hold(string button, float seconds)
@@ -128,19 +150,68 @@ static class Host
 			return;
 		}
 		ZillaInputController input = button == "jump" ? zilla.jumpButton : button == "roar" ? zilla.roarButton : zilla.pauseButton;
-		Touch(input.gameObject, seconds);
+		Camera cam = Showing(input.transform.position);
+		if (cam == null)
+		{
+			Console.WriteLine(button + " is not on screen");
+			return;
+		}
+		Touch(cam.WorldToScreenPoint(input.transform.position), seconds);
 	}
 
-	static void Touch(GameObject target, float seconds)
+	/// <summary>The active camera in whose view the point lies (the main camera first).</summary>
+	static Camera Showing(Vector3 point)
 	{
-		Engine.MouseDown(target);
+		List<Camera> cameras = new List<Camera>();
+		cameras.Add(Camera.main);
+		foreach (GameObject go in Engine.AllObjects)
+		{
+			cameras.Add(go.active ? (Camera)go.GetComponent(typeof(Camera)) : null);
+		}
+		return cameras.Find(cam => cam != null && cam.enabled && cam.gameObject.active && InView(cam.WorldToScreenPoint(point)));
+	}
+
+	static bool InView(Vector3 p)
+	{
+		return p.x >= 0 && p.x <= Screen.width && p.y >= 0 && p.y <= Screen.height && p.z >= 0;
+	}
+
+	/// <summary>One finger on the screen point: it begins, stays s seconds, ends a frame later, then no touch.</summary>
+	static void Touch(Vector2 point, float seconds)
+	{
+		Finger(TouchPhase.Began, point, Vector2.zero);
 		Engine.Frame();
 		if (seconds > 0f)
 		{
+			Finger(TouchPhase.Stationary, point, Vector2.zero);
 			Engine.Run(seconds);
 		}
-		Engine.MouseUp(target);
+		Finger(TouchPhase.Ended, point, Vector2.zero);
 		Engine.Frame();
+		Engine.Touches = new Touch[0];
+	}
+
+	/// <summary>One finger from the middle of the screen moving dy pixels up over five frames.</summary>
+	static void Drag(float dy)
+	{
+		Vector2 point = new Vector2(Screen.width / 2f, Screen.height / 2f);
+		Finger(TouchPhase.Began, point, Vector2.zero);
+		Engine.Frame();
+		Vector2 step = new Vector2(0, dy / 5);
+		for (int i = 0; i < 5; i++)
+		{
+			point.y += step.y;
+			Finger(TouchPhase.Moved, point, step);
+			Engine.Frame();
+		}
+		Finger(TouchPhase.Ended, point, Vector2.zero);
+		Engine.Frame();
+		Engine.Touches = new Touch[0];
+	}
+
+	static void Finger(TouchPhase phase, Vector2 point, Vector2 delta)
+	{
+		Engine.Touches = new Touch[] { new Touch { fingerId = 0, phase = phase, position = point, deltaPosition = delta } };
 	}
 
 	/// <summary>Prints the active texts in view of an active camera (the code hides things by moving them 1000 units aside).</summary>

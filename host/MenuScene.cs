@@ -25,6 +25,7 @@ static class MenuScene
 		GameObject root = Build.Obj("Menus", (Transform)null);
 		GameObject cam = Build.Obj("MenuSceneCamera", root);
 		cam.tag = "MainCamera";
+		cam.transform.localPosition = new Vector3(0, 0, -10);
 		Camera camera = Build.Add<Camera>(cam);
 
 		GameObject loading = Build.Obj("LoadingScreen", root);
@@ -123,7 +124,7 @@ static class MenuScene
 			menu.m_WorldPathAnimationFromCity[i] = path;
 
 			GameObject city = Build.Obj("City_" + Cities[i], go);
-			city.transform.localPosition = new Vector3(i - 4, i % 2 == 0 ? -1 : 1, 0);
+			city.transform.localPosition = new Vector3(i - 4, i % 2 == 0 ? -1 : 1, 2);
 			GameObject slot = Build.Obj("Slot", Build.Obj("ButtonRotationAnchor", city), typeof(BoxCollider), typeof(MeshFilter), typeof(Animation));
 			CityButtonScript button = Build.Add<CityButtonScript>(slot);
 			button.m_CallbackScript = go;
@@ -142,7 +143,10 @@ static class MenuScene
 		menu.m_SloganAnchorFromLower = Build.Obj("SloganAnchorLower", menu.m_StageAButtonAnim.gameObject).transform;
 		menu.m_SloganAnchorFromUpper = Build.Obj("SloganAnchorUpper", menu.m_StageAButtonAnim.gameObject).transform;
 
+		// the plane over the map that an open city's stage buttons stand on: a touch beside them closes the city
 		ButtonScript worldMap = Button("BackToWorldMap", go, go, "worldmap", null);
+		worldMap.transform.localPosition = new Vector3(0, 0, 1);
+		Build.Get<BoxCollider>(worldMap.gameObject).size = new Vector3(20, 10, 1);
 		worldMap.gameObject.active = false;
 		menu.m_BackToWorldMapCollisionPlane = worldMap.transform;
 		menu.m_BackToGameModeSelectionButtonAnimation = Panel("BackToGameModes", go, -4, -3);
@@ -244,7 +248,7 @@ static class MenuScene
 		menu.m_RightControlAnchor = Build.Obj("RightControlAnchor", go).transform;
 		menu.m_RightControlAnchor.localPosition = new Vector3(3, -2, 0);
 
-		menu.m_ResetWarningAnimation = Panel("ResetWarning", go, 0, 0);
+		menu.m_ResetWarningAnimation = Panel("ResetWarning", Front(go), 0, 0);
 		menu.resetWarningText = Build.Text("Text", menu.m_ResetWarningAnimation.gameObject);
 		Button("ButtonConfirm", menu.m_ResetWarningAnimation.gameObject, go, "resetconfirm", "btn_yes");
 		Button("ButtonCancel", menu.m_ResetWarningAnimation.gameObject, go, "resetcancel", "btn_no");
@@ -306,14 +310,14 @@ static class MenuScene
 		menu.m_MultiplierTrophy = Trophy("MultiplierTrophy", box, "[best multiplier]");
 		menu.m_TimeTrophy = Trophy("TimeTrophy", box, "[longest run]");
 
-		menu.achievmentAnimation = Panel("AchievementPopup", go, 0, 0);
+		menu.achievmentAnimation = Panel("AchievementPopup", Front(go), 0, 0);
 		menu.achievementPopUpHeader = Build.Text("Header", menu.achievmentAnimation.gameObject);
 		menu.achievementPopUpText = Build.Text("Text", menu.achievmentAnimation.gameObject);
 		Button("ButtonOk", menu.achievmentAnimation.gameObject, go, "achievementpopupconfirm", "btn_ok");
 		Named("ButtonFacebook", menu.achievmentAnimation.gameObject, go, "facebookachievement", "Facebook");
 		Named("ButtonTwitter", menu.achievmentAnimation.gameObject, go, "twitterachievement", "Twitter");
 
-		Animation reminder = Panel("EndlessReminder", go, 0, 0);
+		Animation reminder = Panel("EndlessReminder", Front(go), 0, 0);
 		menu.m_EndlessModeReminderPopUp = reminder.transform;
 		menu.m_EndlessModeReminderHeaderText = Build.Text("Header", reminder.gameObject);
 		menu.m_EndlessModeReminderText = Build.Text("Text", reminder.gameObject);
@@ -345,7 +349,7 @@ static class MenuScene
 
 	static void EndScreen(GameObject root)
 	{
-		GameObject go = Build.Obj("EndScreen", root);
+		GameObject go = Build.Obj("EndScreen", Front(root));
 		EndScreenMenu menu = Build.Add<EndScreenMenu>(go);
 		menu.m_RootAnimation = Build.Slide(go, false, "InRight", "OutRight");
 		menu.m_ZillaAnim = Build.Add<Animation>(Build.Obj("Zilla", go));
@@ -355,7 +359,7 @@ static class MenuScene
 
 	static void Statistics(GameObject root)
 	{
-		GameObject go = Build.Obj("RootStatistics", root);
+		GameObject go = Build.Obj("RootStatistics", Front(root));
 		StatisticScript statistics = Build.Add<StatisticScript>(go);
 		statistics.statisticsScreenAnimaion = Panel("Statistics", go, 0, 0, "InBottom", "OutBottom");
 		GameObject columns = Build.Obj("Columns", statistics.statisticsScreenAnimaion.gameObject);
@@ -364,12 +368,12 @@ static class MenuScene
 		statistics.statisticsTextLeft = Build.Text("Left", columns);
 		statistics.statisticsTextRight = Build.Text("Right", columns);
 		statistics.statisticsTextRight.transform.localPosition = new Vector3(4, 0, 0);
-		Button("ButtonBack", statistics.statisticsScreenAnimaion.gameObject, go, "leave_statistics", "btn_back");
+		Button("ButtonBack", statistics.statisticsScreenAnimaion.gameObject, go, "leave_statistics", "btn_back").transform.localPosition = new Vector3(-6, -4, 0);
 	}
 
 	static void Popups(GameObject root)
 	{
-		GameObject purchase = Build.Obj("PurchasePopup", root);
+		GameObject purchase = Build.Obj("PurchasePopup", Front(root));
 		PurchasePopup popup = Build.Add<PurchasePopup>(purchase);
 		purchase.transform.localPosition = new Vector3(0, 1000, 0);
 		for (int i = 1; i <= 4; i++)
@@ -380,10 +384,18 @@ static class MenuScene
 		Button("ButtonBack", purchase, purchase, "purchaseback", "btn_back");
 		Build.Set(popup, "m_flurryRewardButton", Button("ButtonReward", purchase, purchase, "getreward", "btn_get_reward").transform);
 
-		GameObject noInternet = Build.Obj("NoInternetPopup", root);
+		GameObject noInternet = Build.Obj("NoInternetPopup", Front(root));
 		Build.Set(Build.Add<NoInternetPopup>(noInternet), "m_rootAnim", Build.Slide(noInternet, false, "In", "Out"));
 		BootScene.Localized("Text", noInternet, "no_internet");
 		Button("ButtonClose", noInternet, noInternet, "noconnectionclose", "btn_close");
+	}
+
+	/// <summary>A holder one unit nearer the camera than its parent: popups cover the menu under them.</summary>
+	static GameObject Front(GameObject parent)
+	{
+		GameObject go = Build.Obj("Front", parent);
+		go.transform.localPosition = new Vector3(0, 0, -1);
+		return go;
 	}
 
 	/// <summary>A panel at (x, y) that its In clips bring into view and its Out clips take out (In/Out unless named).</summary>

@@ -1,40 +1,42 @@
 using UnityEngine;
 
 /// <summary>
-/// On-screen game button (jump, roar, pause) on a collider object. pressed is true between the
-/// engine's OnMouseDown and OnMouseUp/OnMouseExit while the button is not hidden. Hide() disables
-/// it and its renderers; a button set always visible (tutorial, endless easy) keeps showing but
-/// still does not react while hidden.
+/// On-screen game button (jump, roar, pause) on a collider object. pressed is true while a touch
+/// (not ending) lies on its collider, seen through the main camera as the game's touch code sees
+/// the menus, and the button is not hidden. Hide() disables it and its renderers; a button set
+/// always visible (tutorial, endless easy) keeps showing but still does not react while hidden.
 /// </summary>
 public class ZillaInputController : MonoBehaviour
 {
-	internal bool pressed = false;
 	internal bool m_Hidden = false;
 
 	private bool m_AlwaysVisible = false;
 
-	private void OnMouseDown()
+	internal bool pressed
 	{
-		if (!m_Hidden)
+		get
 		{
-			pressed = true;
+			Camera cam = Camera.main;
+			if (m_Hidden || cam == null)
+			{
+				return false;
+			}
+			foreach (Touch t in Input.touches)
+			{
+				RaycastHit hit;
+				if (t.phase != TouchPhase.Ended && t.phase != TouchPhase.Canceled &&
+					Physics.Raycast(cam.ScreenPointToRay(t.position), out hit, 100) && hit.collider == collider)
+				{
+					return true;
+				}
+			}
+			return false;
 		}
-	}
-
-	private void OnMouseUp()
-	{
-		pressed = false;
-	}
-
-	private void OnMouseExit()
-	{
-		pressed = false;
 	}
 
 	internal void Hide()
 	{
 		m_Hidden = true;
-		pressed = false;
 		if (!m_AlwaysVisible)
 		{
 			SetRenderersEnabled(false);

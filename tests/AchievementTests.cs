@@ -98,11 +98,7 @@ public class AchievementHostTests
 	{
 		string phone = Player.NewPhone();
 		File.WriteAllLines(phone, new[] { "i\tmax_combo\t15000" });
-		string[] commands = { "wait 1", "tap MainMenu play", "wait 1", "tap GameModes worldrampage", "wait 2", "tap StageSelect paris", "wait 1",
-			"tap StageSelect stage01", "wait 1" };
-		commands = commands.Concat(Enumerable.Repeat("tap StageSelect continue_help", 6))
-			.Concat(Enumerable.Repeat(new[] { "hold jump 0.4", "wait 1" }, 21).SelectMany(c => c))
-			.Concat(new[] { "wait 6", "show", "tap StageMenu achievements", "tap StageMenu highscores" }).ToArray();
+		string[] commands = StageTests.FirstStartOfParisA.Concat(StageTests.CleanParisA).Concat(new[] { "tap StageMenu achievements", "tap StageMenu highscores" }).ToArray();
 		string output = Player.Play(phone, commands);
 		string score = Regex.Match(output, "OpenFeint: score (\\d+) submitted to leaderboard 2000").Groups[1].Value;
 		Assert.Contains("TextHighscore: " + score, Player.LastScreen(output));

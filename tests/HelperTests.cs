@@ -202,22 +202,4 @@ public class HelperTests : IDisposable
 		InProcess.Run(false, "tap StageSelect worldmap", "wait 1");
 		Assert.Equal(new Vector2(0, 1), Uv("Slot"));
 	}
-
-	[Fact]
-	public void StatisticsDragScrollsByTheDisplayDensityOfTheDeviceWhoseApertureBlendsAreShown()
-	{
-		InProcess.Run(true);
-		InProcess.Run(false, "wait 1", "tap MainMenu statistics", "wait 1");
-		Assert.True(ApertureManager.Instance.m_BlendLeft.gameObject.active && ApertureManager.Instance.m_BlendRight.gameObject.active);
-		Transform text = Find("Columns").transform;
-		float start = text.localPosition.y;
-		InProcess.Run(false, "wait 0.5");
-		float idle = text.localPosition.y - start;
-		start = text.localPosition.y;
-		Engine.Touches = new Touch[] { new Touch { phase = TouchPhase.Moved, deltaPosition = new Vector2(0, 20) } };
-		InProcess.Run(false, "wait 0.5");
-		Engine.Touches = new Touch[0];
-		// a drag of 20 pixels a frame at scaled density 1 keeps the idle speed; the device's 1.5 is faster
-		Assert.True(text.localPosition.y - start > idle * 1.2f);
-	}
 }

@@ -48,7 +48,7 @@ public class MenuInProcessTests
 		Results(MenuState.GameOver, "paris", "stage01");
 		Action paid = () => PurchaseSystemBase.ItemPurchasedSuccess("full_version", "paid in the test", 1);
 		string[] screens = Play("wait 1", "show", "tap StageMenu purchasebanner", "wait 1", paid, "wait 1", "show", "tap StageMenu worldmap", "wait 2", "show",
-			"tap StageSelect back", "wait 1", "show", "tap GameModes feedingfrenzy", "wait 1", "show");
+			"key Escape", "wait 1", "show", "tap GameModes feedingfrenzy", "wait 1", "show");
 		Assert.Contains("purchasebanner", screens[0]);
 		Assert.Contains("playagain", screens[0]);
 		Assert.DoesNotContain("purchasebanner", screens[1]);

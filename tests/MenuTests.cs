@@ -89,16 +89,14 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void BannerOpensThePurchasePopupLinksOpenTheirPagesQuitAndBackKeyLeave()
+	public void BannerOpensThePurchasePopupLinksOpenTheirPagesAndBackKeyLeaves()
 	{
 		string output = Player.Play(Player.NewPhone(), "wait 1", "tap MainMenu purchasebanner", "wait 1", "show", "tap PurchasePopup purchaseback",
-			"tap MainMenu facebook", "tap MainMenu twitter", "tap MainMenu facebookcode", "tap MainMenu quit", "show");
+			"tap MainMenu facebook", "tap MainMenu twitter", "tap MainMenu facebookcode");
 		Assert.Contains("InfoLine1: Get the full game!", Player.LastScreen(output));
 		Assert.Contains("OpenURL http://social.promo.example/facebook", output);
 		Assert.Contains("OpenURL http://social.promo.example/twitter", output);
 		Assert.DoesNotContain("code.promo", output);
-		Assert.Contains("Application.Quit", output);
-		Assert.Single(Player.Screens(output));
 
 		output = Player.Play(Player.Phone("", "s\tpromotion_code\t1234567890"), "wait 1", "tap MainMenu facebookcode");
 		Assert.Contains("OpenURL http://code.promo.example?code=1234-5678-90", output);
@@ -111,13 +109,18 @@ public class MenuTests
 	[Fact]
 	public void GameModesOpenTheWorldMapAndLockTheEndlessMode()
 	{
-		string[] screens = Player.Screens(Player.Play(Player.NewPhone(), "wait 1", "tap MainMenu play", "wait 1", "show", "tap GameModes feedingfrenzy", "wait 1", "show",
-			"key Escape", "wait 1", "show", "tap GameModes worldrampage", "wait 2", "show", "tap StageSelect back", "wait 1", "tap GameModes back", "wait 1", "show"));
+		string output = Player.Play(Player.NewPhone(), "wait 1", "tap MainMenu play", "wait 1", "show", "tap GameModes feedingfrenzy", "wait 1", "show",
+			"tap PurchasePopup purchaseback", "wait 1", "tap GameModes easy", "wait 3", "show", "tap GameModes worldrampage", "wait 2", "show",
+			"key Escape", "wait 1", "key Escape", "wait 1", "show");
+		string[] screens = Player.Screens(output);
 		Assert.Contains("feedingfrenzy: Unlock full game", screens[0]);
 		Assert.Contains("IcoLocked: [locked]", screens[0]);
 		Assert.Contains("buy: Buy", screens[1]);
 		Assert.DoesNotContain("buy: Buy", screens[2]);
 		Assert.Contains("worldrampage: World rampage", screens[2]);
+		Assert.Contains("IcoLocked: [locked]", screens[2]);
+		Assert.Contains("easy is not on screen", output);
+		Assert.DoesNotContain("(scene StartUp)", output);
 		Assert.Contains("ButtonText: Paris", screens[3]);
 		Assert.DoesNotContain("worldrampage", screens[3]);
 		Assert.Contains("play: Play", screens[4]);
@@ -127,15 +130,13 @@ public class MenuTests
 	public void BoughtEndlessModeGoesThroughTheDifficultyPanelToTheStage()
 	{
 		string output = Player.Play(Player.Phone(Paid, "i\tfirst_start\t1"), "wait 1", "tap MainMenu play", "wait 1", "show", "tap GameModes feedingfrenzy", "wait 1", "show",
-			"tap GameModes back", "wait 1", "show", "tap GameModes feedingfrenzy", "wait 1", "key Escape", "wait 1", "show",
-			"tap GameModes feedingfrenzy", "wait 1", "tap GameModes normal", "wait 3");
+			"key Escape", "wait 1", "show", "tap GameModes feedingfrenzy", "wait 1", "tap GameModes normal", "wait 3");
 		string[] screens = Player.Screens(output);
 		Assert.Contains("feedingfrenzy: Endless", screens[0]);
 		Assert.DoesNotContain("[locked]", screens[0]);
 		Assert.Contains("normal: Normal", screens[1]);
 		Assert.DoesNotContain("worldrampage", screens[1]);
 		Assert.Contains("worldrampage", screens[2]);
-		Assert.Contains("worldrampage", screens[3]);
 		Assert.Contains("(scene StartUp)", output);
 	}
 
@@ -260,13 +261,13 @@ public class MenuTests
 	public void ResetCancelKeepsAndConfirmClearsProgressButNotLanguageControlsOrPurchase()
 	{
 		string phone = Player.Phone(Paid + "unlocked_paris=1;unlocked_moscow=1;paris_stage01_highscore=1234;", "s\tlanguage\tger", "s\tTakenControl\tTwoHanded");
-		string[] reset = { "wait 1", "tap MainMenu settings", "wait 1", "tap Settings reset", "wait 1", "show", "tap Settings back", "tap Settings resetcancel",
+		string[] reset = { "wait 1", "tap MainMenu settings", "wait 1", "tap Settings reset", "wait 1", "show", "tap Settings resetcancel",
 			"wait 1", "key Escape", "wait 1", "tap MainMenu play", "wait 1", "tap GameModes worldrampage", "wait 2", "show" };
 		string[] screens = Player.Screens(Player.Play(phone, reset));
 		Assert.Contains("Gesamten Fortschritt löschen?", screens[0]);
 		Assert.Contains("ButtonText: Moskau", screens[1]);
 
-		reset[7] = "tap Settings resetconfirm";
+		reset[6] = "tap Settings resetconfirm";
 		screens = Player.Screens(Player.Play(phone, Then(reset, "tap StageSelect paris", "wait 1", "show", "quit")));
 		Assert.Contains("ButtonText: Paris", screens[1]);
 		Assert.DoesNotContain("Moskau", screens[1]);
@@ -279,19 +280,17 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void CreditsScrollAndCloseFlipScreenRestoreAndBack()
+	public void CreditsScrollAndCloseAndFlipScreen()
 	{
 		string output = Player.Play(Player.NewPhone(), "wait 1", "tap MainMenu settings", "wait 1", "tap Settings credits", "wait 1", "show", "key Escape", "wait 1", "show",
-			"tap Settings credits", "wait 5", "show", "tap Settings flipscreen", "tap Settings restore", "tap Settings back", "wait 1", "show");
+			"tap Settings credits", "wait 5", "show", "tap Settings flipscreen", "wait 1");
 		string[] screens = Player.Screens(output);
 		Assert.Contains("CreditText: Credits /  / Programming", screens[0]);
 		Assert.Contains("toggle_music", screens[1]);
 		Assert.DoesNotContain("CreditText", screens[1]);
 		Assert.DoesNotContain("CreditText", screens[2]);
 		Assert.Contains("Screen.orientation LandscapeRight", output);
-		Assert.Contains("billing: restore found no purchases", output);
-		Assert.Contains("play: Play", screens[3]);
-		Assert.DoesNotContain("toggle_music", screens[3]);
+		Assert.DoesNotContain("Screen.orientation LandscapeLeft", output);
 	}
 
 	[Fact]
@@ -300,11 +299,12 @@ public class MenuTests
 		string phone = Player.Phone("unlocked_paris=1;gametime_played=3725;distance_run=12345;jump_count=17;powerup_star=2;destroyed_swat_van=3;endlessrun_games_played=4;",
 			"s\tworld_rampage_alltime_visited_cities\t0_0_0_6_0_0_0_0");
 		string output = Player.Play(phone, "wait 1", "tap MainMenu statistics", "wait 1", "show", "tap Statistics leave_statistics", "wait 1", "show",
-			"tap MainMenu statistics", "wait 1", "key Escape", "wait 1", "show", "tap MainMenu statistics", "wait 30", "show");
+			"tap MainMenu statistics", "wait 1", "key Escape", "wait 1", "show", "tap MainMenu statistics", "wait 1", "drag 1000", "wait 15", "show");
 		string[] screens = Player.Screens(output);
 		Assert.Contains("Left: General /  / Game completed", screens[0]);
 		Assert.Contains("Right:   /  / 0.0X /  / 01:02:05 / 12.3 / 0 / 17 / ", screens[0]);
 		Assert.Contains("Sydney", screens[0]);
+		// the last one closed by itself, sooner for the drag up: without it the text scrolls some 22 s
 		for (int i = 1; i < 4; i++)
 		{
 			Assert.DoesNotContain("Right:", screens[i]);

@@ -11,7 +11,7 @@ public class StageTests
 {
 	const string Paid = "full_version=1;";
 
-	static readonly string[] FirstStartOfParisA =
+	internal static readonly string[] FirstStartOfParisA =
 	{
 		"wait 1", "tap MainMenu play", "wait 1", "tap GameModes worldrampage", "wait 2", "tap StageSelect paris", "wait 1",
 		"tap StageSelect stage01", "wait 1", "tap StageSelect continue_help", "tap StageSelect continue_help", "tap StageSelect continue_help",
@@ -19,7 +19,7 @@ public class StageTests
 	};
 
 	/// <summary>Through Paris stage A without a hit: roar at each SWAT prop, hold jump over each gap.</summary>
-	static readonly string[] CleanParisA =
+	internal static readonly string[] CleanParisA =
 	{
 		"wait 7.9333", "hold roar 0.1", "wait 1.3", "hold jump 0.3", "wait 4.5667", "show", "hold jump 0.3", "wait 4.1667",
 		"hold roar 0.1", "wait 1.2667", "hold jump 0.3", "wait 11.5", "show",

@@ -75,6 +75,13 @@ namespace UnityEngine
 			var o = transform.position;
 			return new Ray(new Vector3(o.x + (p.x / Screen.width * 2 - 1) * w, o.y + (p.y / Screen.height * 2 - 1) * h, o.z), new Vector3(0, 0, 1));
 		}
+		// The inverse: pixels from the bottom left; z is the distance in front of the camera.
+		public Vector3 WorldToScreenPoint(Vector3 p)
+		{
+			float h = orthographicSize, w = h * aspect;
+			var o = transform.position;
+			return new Vector3(((p.x - o.x) / w + 1) / 2 * Screen.width, ((p.y - o.y) / h + 1) / 2 * Screen.height, p.z - o.z);
+		}
 	}
 
 	public class AudioSource : Behaviour

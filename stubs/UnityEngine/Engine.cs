@@ -16,7 +16,7 @@ namespace UnityEngine
 		public static int FrameCount;
 		public static int SystemMemorySize = 512;
 		public static NetworkReachability InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-		public static DeviceOrientation DeviceOrientation = DeviceOrientation.LandscapeLeft;
+		public static DeviceOrientation DeviceOrientation = DeviceOrientation.FaceUp;   // lying flat: no landscape reading
 		public static RuntimePlatform Platform = RuntimePlatform.Android;
 		public static string DeviceId = "android-0000000000000001";
 		public static int DensityDpi = 240;
@@ -51,10 +51,6 @@ namespace UnityEngine
 		public static void SetClipLength(Animation a, string clip, float seconds) { a[clip].clip.length = seconds; }
 		// Scene data standing for a blank clip's curves: where the clip leaves its object (local position) when it ends.
 		public static void SetClipPose(Animation a, string clip, Vector3 localPosition) { a[clip].clip.pose = localPosition; }
-
-		// Stands for a touch starting / ending on the object's collider (Unity's mouse messages for the first touch).
-		public static void MouseDown(GameObject go) { Broadcast(go, "OnMouseEnter", null, false); Broadcast(go, "OnMouseDown", null, false); }
-		public static void MouseUp(GameObject go) { Broadcast(go, "OnMouseUp", null, false); Broadcast(go, "OnMouseExit", null, false); }
 
 		public static void Run(float seconds)
 		{

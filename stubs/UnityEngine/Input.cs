@@ -62,7 +62,7 @@ namespace UnityEngine
 		public static void LogError(object message) { Engine.Print("ERROR: " + (message ?? "Null")); }
 	}
 
-	// OnGUI only ever sees a repaint event: the host delivers taps as mouse messages on colliders instead.
+	// OnGUI only ever sees a repaint event: the host delivers taps as touches (Input.touches) instead.
 	public class Event
 	{
 		public static Event current { get; } = new Event();
