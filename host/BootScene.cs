@@ -32,7 +32,10 @@ static class BootScene
 
 		GameObject root = Build.Obj("MainRoot", (Transform)null);
 		Runner runner = Build.Add<Runner>(root);
-		Build.Obj("SoundManager", root, typeof(SoundManager));
+		// the music source holds the menu track, so it plays from the start when music is on
+		SoundManager sound = Build.Get<SoundManager>(Build.Obj("SoundManager", root, typeof(SoundManager), typeof(AudioSource)));
+		sound.m_MusicSource = Build.Get<AudioSource>(sound.gameObject);
+		sound.m_MenuMusic = sound.m_MusicSource.clip = new AudioClip();
 
 		Camera cam = Build.Add<Camera>(Build.Obj("MenuCamera", root));
 		cam.transform.localPosition = new Vector3(0, 0, -10);

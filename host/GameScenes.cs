@@ -131,7 +131,7 @@ static class GameScenes
 		player.transform.position = new Vector3(-20, 0, 0);
 		ZillaController zilla = Build.Add<ZillaController>(player);
 		AnimateColor colors = Build.Add<AnimateColor>(player);
-		Build.Add<LandmarkScript>(player);
+		LandmarkScript landmarks = Build.Add<LandmarkScript>(player);
 		Build.Add<BoxCollider>(Marker("PhysicCollision", player, 0.5f, 1)).size = new Vector3(2, 2, 10);   // pushes the debris
 
 		GameObject size = Build.Obj("ZillaSize", player);
@@ -186,6 +186,13 @@ static class GameScenes
 		Clips(lastLife, "Idle", "Damage");
 		lastLife.active = false;
 		zilla.lastLifeObject = lastLife;
+		// the city landmarks behind the stage, in city order, shown one at a time by LandmarkScript
+		landmarks.landmarks = new GameObject[8];
+		for (int i = 0; i < landmarks.landmarks.Length; i++)
+		{
+			landmarks.landmarks[i] = Build.Text("Landmark", Marker("Landmark_" + i, cameraObject, 0, 2), "[landmark of " + StageConfig.Instance.GetCityString(i) + "]").gameObject;
+			landmarks.landmarks[i].active = false;
+		}
 		zilla.paralaxClouds = Paralax("ParalaxClouds", cameraObject);
 		zilla.paralayCity = Paralax("ParalaxCity", cameraObject);
 		Build.Add<FPS>(Build.Obj("FPS", hud, typeof(GUIText)));

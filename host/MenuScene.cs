@@ -212,6 +212,8 @@ static class MenuScene
 		Button("ButtonFlipScreen", menu.m_ControlsPole.gameObject, go, "flipscreen", "btn_flipscreen");
 		Build.Set(menu, "m_restoreButton", Button("ButtonRestore", menu.m_ControlsPole.gameObject, go, "restore", "btn_restore").transform);
 		Build.Set(menu, "m_settingsBackButton", Button("ButtonBack", go, go, "back", "btn_back").gameObject);
+		menu.versionNumber = Build.Get<GUIText>(Build.Obj("VersionNumber", go, typeof(GUIText)));
+		menu.versionNumber.text = "[version]";
 
 		// language selection: eng ger ita fra esp por are the icons 0..5
 		string[] languages = { "eng", "ger", "ita", "fra", "esp", "por" };

@@ -43,6 +43,19 @@ public class MenuInProcessTests
 	}
 
 	[Fact]
+	public void MenuMusicPlaysFromTheStartUnlessMusicIsOff()
+	{
+		Play("wait 1");
+		Assert.True(SoundManager.Instance.m_MusicSource.isPlaying);
+		Assert.Same(SoundManager.Instance.m_MenuMusic, SoundManager.Instance.m_MusicSource.clip);
+
+		Engine.Reset();
+		PlayerPrefs.SetFloat("music_volume", -1);
+		Play("wait 1");
+		Assert.False(SoundManager.Instance.m_MusicSource.isPlaying);
+	}
+
+	[Fact]
 	public void PaidPurchaseIsTrackedAndTheBannersAndLocksFollow()
 	{
 		Results(MenuState.GameOver, "paris", "stage01");

@@ -48,6 +48,7 @@ public class StageTests
 		Assert.Contains("ChallengeText: Smash 8 cars", screens[0]);
 		Assert.Contains("ChallengeCount: 5/8", screens[0]);
 		Assert.Contains("Score: 60", screens[0]);
+		Assert.Contains("Landmark: [landmark of paris]", screens[0]);
 		Assert.Contains("LevelName: Paris Stage A completed", screens[1]);
 		Assert.Contains("TextHighscore: 6120", screens[1]);
 
