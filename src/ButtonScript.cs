@@ -3,8 +3,7 @@ using UnityEngine;
 /// <summary>
 /// A collider button. On release it sends m_CallbackParameter to m_CallbackFunction (by default
 /// "PlayerInput") of the m_CallbackScript object. Entering shows the pressed look (slightly smaller),
-/// leaving cancels it without firing. Touch code calls OnMouseEnter/OnMouseUp/OnMouseLeave; the
-/// engine's mouse messages reach the same methods (OnMouseExit = leave).
+/// leaving cancels it without firing. The game's touch code calls OnMouseEnter/OnMouseUp/OnMouseLeave.
 /// </summary>
 public class ButtonScript : MonoBehaviour
 {
@@ -46,11 +45,6 @@ public class ButtonScript : MonoBehaviour
 			transform.localScale = m_UnpressedScale;
 			m_ShowsPressed = false;
 		}
-	}
-
-	public void OnMouseExit()
-	{
-		OnMouseLeave();
 	}
 
 	public virtual void OnMouseUp()
