@@ -56,7 +56,8 @@ static class Host
 		}
 		Console.WriteLine("> " + line.Trim());
 		float number = 0f;
-		if (words.Length > 2 && words[0] == "hold" && !Number(words[2], out number) || words.Length > 1 && (words[0] == "wait" || words[0] == "drag") && !Number(words[1], out number))
+		int at = words[0] == "hold" ? 2 : words[0] == "wait" || words[0] == "drag" ? 1 : words.Length;   // where the command's number stands
+		if (at < words.Length && !Number(words[at], out number))
 		{
 			Console.WriteLine("not understood: " + line.Trim());
 			return;
@@ -127,11 +128,12 @@ static class Host
 			ButtonScript button = (ButtonScript)c;
 			if (button.gameObject.active && string.Equals(button.m_CallbackParameter, parameter, StringComparison.OrdinalIgnoreCase))
 			{
-				Camera cam = Showing(button.transform.position);
+				Vector3 point;
+				Camera cam = Showing(button.transform.position, out point);
 				RaycastHit hit = new RaycastHit();
-				if (cam != null && Physics.Raycast(cam.ScreenPointToRay(cam.WorldToScreenPoint(button.transform.position)), out hit, 100f) && hit.collider.gameObject == button.gameObject)
+				if (cam != null && Physics.Raycast(cam.ScreenPointToRay(point), out hit, 100f) && hit.collider.gameObject == button.gameObject)
 				{
-					Touch(cam.WorldToScreenPoint(button.transform.position), 0f);
+					Touch(point, 0f);
 					return;
 				}
 				miss = miss ?? parameter + (cam == null ? " is not on screen" : hit.collider == null ? " is not hit" : " is covered: the touch hits " + hit.collider.name);
@@ -150,17 +152,17 @@ static class Host
 			return;
 		}
 		ZillaInputController input = button == "jump" ? zilla.jumpButton : button == "roar" ? zilla.roarButton : zilla.pauseButton;
-		Camera cam = Showing(input.transform.position);
-		if (cam == null)
+		Vector3 point;
+		if (Showing(input.transform.position, out point) == null)
 		{
 			Console.WriteLine(button + " is not on screen");
 			return;
 		}
-		Touch(cam.WorldToScreenPoint(input.transform.position), seconds);
+		Touch(point, seconds);
 	}
 
-	/// <summary>The active camera in whose view the point lies (the main camera first).</summary>
-	static Camera Showing(Vector3 point)
+	/// <summary>The active camera in whose view the world point lies (the main camera first), and the point on its screen.</summary>
+	static Camera Showing(Vector3 world, out Vector3 point)
 	{
 		List<Camera> cameras = new List<Camera>();
 		cameras.Add(Camera.main);
@@ -168,12 +170,16 @@ static class Host
 		{
 			cameras.Add(go.active ? (Camera)go.GetComponent(typeof(Camera)) : null);
 		}
-		return cameras.Find(cam => cam != null && cam.enabled && cam.gameObject.active && InView(cam.WorldToScreenPoint(point)));
-	}
-
-	static bool InView(Vector3 p)
-	{
-		return p.x >= 0 && p.x <= Screen.width && p.y >= 0 && p.y <= Screen.height && p.z >= 0;
+		foreach (Camera cam in cameras)
+		{
+			point = cam != null && cam.enabled && cam.gameObject.active ? cam.WorldToScreenPoint(world) : new Vector3(-1, -1, -1);
+			if (point.x >= 0 && point.x <= Screen.width && point.y >= 0 && point.y <= Screen.height && point.z >= 0)
+			{
+				return cam;
+			}
+		}
+		point = Vector3.zero;
+		return null;
 	}
 
 	/// <summary>One finger on the screen point: it begins, stays s seconds, ends a frame later, then no touch.</summary>
