@@ -67,6 +67,8 @@ internal static class AchievementPluginMgr
         if(m_NewAchievementWrapper == null)
         {
             m_NewAchievementWrapper = GetInitializedSocialPlugin(plugin);
+            if(m_NewAchievementWrapper == null)
+                return SelectAchievementPlugin(AvailableAchievementPlugins.None);
             m_achievementPlugins.Add(plugin, m_NewAchievementWrapper);
             m_NewAchievementWrapper._ConnectToSocialPlugin();
         }

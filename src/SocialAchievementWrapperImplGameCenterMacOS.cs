@@ -99,7 +99,7 @@ internal class SocialAchievementWrapperImplGameCenterMacOS : SocialAchievementBa
 			if(PlayerPrefs.HasKey(AchievementsIds[i].internalIdent) && PlayerPrefs.GetInt(AchievementsIds[i].internalIdent,0) >= 1)
 			{
 				Debug.Log("Resend Achievements_"+(i));
-				_ReportAchievement(i, 100);
+				_ReportAchievement(i, PlayerPrefs.GetInt(AchievementsIds[i].internalIdent));
 			}
 			else{
 				Debug.Log("no resending: "+AchievementsIds[i].internalIdent+" : "+PlayerPrefs.HasKey(AchievementsIds[i].internalIdent)+ " : "+PlayerPrefs.GetInt(AchievementsIds[i].internalIdent));

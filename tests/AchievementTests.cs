@@ -37,6 +37,12 @@ public class AchievementTests
 		SocialAchievementBase.ReportAchievement(4, 100f);
 		Assert.Equal(new[] { "no achievement plugin: no achievements to show", "no achievement plugin: achievement Achievements_4 not reported" }, Engine.Log);
 		Assert.False(PlayerPrefs.HasKey("Achievements_4"));
+
+		Engine.Log.Clear();
+		Assert.False(AchievementPluginMgr.SelectAchievementPlugin(AvailableAchievementPlugins.GameCenter));
+		Assert.False(AchievementPluginMgr.SelectAchievementPlugin(AvailableAchievementPlugins.GameCenter));
+		SocialAchievementBase.ShowAchievements();
+		Assert.Equal("no achievement plugin: no achievements to show", Engine.Log[Engine.Log.Count - 1]);
 	}
 
 	[Fact]
