@@ -9,6 +9,7 @@
  */
 using UnityEngine;
 using System;
+using System.Globalization;
 using System.Linq;
 
 public class StageConfig {
@@ -80,11 +81,11 @@ public class StageConfig {
 				} else if (str.Contains ("<speed>")) {
 					// The branch test includes the closing bracket so that <speed_increase_time>
 					// and <speed_increase_value> lines do not match here.
-					curStage.StartSpeed = (float)Convert.ToDouble(GetStringOfTag(str, "speed"));
+					curStage.StartSpeed = (float)Convert.ToDouble(GetStringOfTag(str, "speed"), CultureInfo.InvariantCulture);
 				} else if (str.Contains("<speed_increase_time>")) {
-					curStage.SpeedIncreaseTime = (float)Convert.ToDouble(GetStringOfTag(str, "speed_increase_time"));
+					curStage.SpeedIncreaseTime = (float)Convert.ToDouble(GetStringOfTag(str, "speed_increase_time"), CultureInfo.InvariantCulture);
 				} else if (str.Contains("<speed_increase_value>")) {
-					curStage.SpeedIncreaseValue = (float)Convert.ToDouble(GetStringOfTag(str, "speed_increase_value"));
+					curStage.SpeedIncreaseValue = (float)Convert.ToDouble(GetStringOfTag(str, "speed_increase_value"), CultureInfo.InvariantCulture);
 				} else if (str.Contains("<num_substages")) {
 					int count = Convert.ToInt32(GetStringOfTag(str, "num_substages"));
 					curStage.SetStageCount(count);
@@ -141,11 +142,11 @@ public class StageConfig {
 				} else if (str.Contains ("<type>")) {
 
 				} else if (str.Contains ("<length>")) {
-					curSubStage.Length = (float)Convert.ToDouble(GetStringOfTag(str, "length"));
+					curSubStage.Length = (float)Convert.ToDouble(GetStringOfTag(str, "length"), CultureInfo.InvariantCulture);
 				} else if (str.Contains ("<start_height>")) {
-					curSubStage.StartHeight = (float)Convert.ToDouble(GetStringOfTag(str, "start_height"));
+					curSubStage.StartHeight = (float)Convert.ToDouble(GetStringOfTag(str, "start_height"), CultureInfo.InvariantCulture);
 				} else if (str.Contains ("<end_height>")) {
-					curSubStage.EndHeight = (float)Convert.ToDouble(GetStringOfTag(str, "end_height"));
+					curSubStage.EndHeight = (float)Convert.ToDouble(GetStringOfTag(str, "end_height"), CultureInfo.InvariantCulture);
 				} else if (str.Contains ("<startpier>")) {
 					// Only the exact text 1 gives true; anything else, including the empty string
 					// returned for a malformed line, gives false.

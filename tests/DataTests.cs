@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -36,6 +38,21 @@ public class DataTests
 		Color sky = config.GetSkyColor(0, 0);
 		Assert.Equal(new Color(120 / 255f, 190 / 255f, 1f, 1f), sky);
 		Assert.Equal(-1, config.GetStageIndex("endless"));
+
+		CultureInfo phoneCulture = CultureInfo.CurrentCulture, comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+		comma.NumberFormat.NumberDecimalSeparator = ",";
+		comma.NumberFormat.NumberGroupSeparator = ".";
+		CultureInfo.CurrentCulture = comma;
+		try
+		{
+			StageConfig onCommaPhone = (StageConfig)Activator.CreateInstance(typeof(StageConfig), true);
+			Assert.Equal(config.GetSpeed(1, 0), onCommaPhone.GetSpeed(1, 0));
+			Assert.Equal(config.GetSpeedIncreaseValue(0, 0), onCommaPhone.GetSpeedIncreaseValue(0, 0));
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = phoneCulture;
+		}
 	}
 
 	[Fact]
