@@ -152,7 +152,7 @@ public class StartUpGameScript : MonoBehaviour
 					Application.LoadLevelAdditiveAsync((string)stageList[i]);
 				}
 							
-				if (oceanSpacer==null){
+				if (oceanSpacer==null && !oceanSpacerLoaded){
 					Application.LoadLevelAdditiveAsync("OceanSpacer");						
 				}
 				loaded=true;
@@ -662,6 +662,8 @@ public class StartUpGameScript : MonoBehaviour
 			
 			lastHeight=0;
 			Debug.LogError("secCounter");
+			numSubStages--;
+			PlayerPrefs.SetInt("end_next_city",lastID);
 			stageList.Clear();
 			SetupEndlessMode();
 			return;

@@ -88,6 +88,7 @@ public class StageRuleTests : IDisposable
 	public void LevelEndTurnsEachTailLeftIntoBonusInStoryAndIntoMultiplierRegrowingTheTailsInEndless()
 	{
 		ZillaController zilla = InProcess.Stage("paris", "stage01", 0.5f);
+		Assert.Single(Engine.AllObjects, o => o.name == "OceanSpacer");
 		zilla.LoseLife();
 		zilla.LoseLife();
 		zilla.EnterSwimState();
