@@ -42,11 +42,11 @@ public class Runner : MonoBehaviour
         DeleteEndlessProgress();
         if(!PlayerPrefs.HasKey("perfect_stages"))
         {
-            PlayerPrefs.SetString("","000000000000000000000000");
+            PlayerPrefs.SetString("perfect_stages","000000000000000000000000");
         }
         if(!PlayerPrefs.HasKey("roar_free_stages"))
         {
-            PlayerPrefs.SetString("", "000000000000000000000000");
+            PlayerPrefs.SetString("roar_free_stages", "000000000000000000000000");
         }
 
 		if(Input.deviceOrientation == DeviceOrientation.LandscapeLeft 

@@ -619,7 +619,7 @@ public class StageMenu : MenuBase
 
         // achievment no kills in stage
         CheckAndWritePerfectStage();
-        CheckAndWritePerfectRoar();
+        CheckAndWritePerfectRoar(menuState);
 
         SingletonPlayer.Instance.SaveStatistics();
         Runner.Instance.UnlockAchievements(menuState, this);
@@ -646,14 +646,14 @@ public class StageMenu : MenuBase
         PlayerPrefs.SetString("perfect_stages", perfectStages);
     }
 
-    private void CheckAndWritePerfectRoar()
+    private void CheckAndWritePerfectRoar(MenuState menuState)
     {
         if (SingletonPlayer.Instance.m_SelectedCity == "endless")
         {
             return;
         }
 
-        if (!PlayerPrefs.HasKey("roarFree") || m_StageMenuState == MenuState.StageCompleted)
+        if (!PlayerPrefs.HasKey("roarFree") || menuState != MenuState.StageCompleted)
         {
             return;
         }

@@ -52,9 +52,11 @@ public class StageTests
 		Assert.Contains("LevelName: Paris Stage A completed", screens[1]);
 		Assert.Contains("TextHighscore: 6120", screens[1]);
 
-		screens = Play(Player.NewPhone(), FirstStartOfParisA, Commands("wait 21", "show", "wait 3", "show"));
+		string phone = Player.NewPhone();
+		screens = Play(phone, FirstStartOfParisA, Commands("wait 21", "show", "wait 3", "show"));
 		Assert.Contains("GameOverText: Game Over", screens[0]);
 		Assert.Contains("GameOverTitle: Paris Stage A Game Over", screens[1]);
+		Assert.Contains("s\troar_free_stages\t000000000000000000000000\n", File.ReadAllText(phone));
 	}
 
 	[Fact]
