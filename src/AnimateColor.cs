@@ -24,7 +24,10 @@ public class AnimateColor : MonoBehaviour {
 			actFadeTime += Time.deltaTime;
 			duration -= Time.deltaTime;
 			if(duration <= 0)
+			{
 				StopAndReset();
+				return;
+			}
 			
 			if(actFadeTime >= fadeTime)
 			{

@@ -41,6 +41,7 @@ public class ApertureManager : MonoBehaviour {
 	private float densityScale = 1f;
 	
 	void Awake () {
+		if(Application.platform == RuntimePlatform.Android)
 		using(AndroidJavaClass unity = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
 		using(AndroidJavaClass cls_DisplayMetrics = new AndroidJavaClass("android.util.DisplayMetrics"))
 		using(AndroidJavaObject displayMetrics = new AndroidJavaObject("android.util.DisplayMetrics"))

@@ -83,6 +83,7 @@ public class TailScript : MonoBehaviour
 		
 		thisTransform.position=OtherConnectPoint.position;
 		float targetAngle=(-actVelocity.y*2.5f)+ParentObject.rotation.eulerAngles.z;
+		targetAngle=(targetAngle+360)%360;
 		if (targetAngle>maxAngle && targetAngle<180){
 			targetAngle=maxAngle;
 		}else if (targetAngle<360-maxAngle && targetAngle>180){

@@ -539,6 +539,7 @@ public class ZillaController : MonoBehaviour
             if (thisTransform.position.y > 48)
             {
                 Vector3 vel = thisTransform.position;
+				vel.y = 48;
 				thisTransform.position = vel;
             }
 			

@@ -106,6 +106,11 @@ public class HelperTests : IDisposable
 		Assert.Equal(Color.white, torso.color);
 		InProcess.Run(false, "hold roar 0.1");
 		Assert.Equal(new Vector2(0.0625f, 1 - 0.1875f), Uv("Head"));       // 49
+		AnimateColor blink = (AnimateColor)zilla.GetComponent(typeof(AnimateColor));
+		blink.SetAttributes(Color.black, Color.white, 1f, 0.2f, false);
+		blink.Play();
+		InProcess.Run(false, "wait 0.5");
+		Assert.Equal(Color.white, torso.color);
 
 		((PowerUpScript)Find("Star").GetComponent(typeof(PowerUpScript))).CustomCollusion();   // as the pool does on touching it
 		InProcess.Run(false, "wait 0.1");
