@@ -142,6 +142,13 @@ public class MainMenu: MenuBase
 		PurchaseSystemBase.ItemPurchased += PurchaseSystemBase_ItemPurchased;
 	}
 	
+	private void OnDestroy()
+	{
+		Gree.Unity.CallbackFetcherOpenFeint.OnUserLoggedOutOfOF -= OpenFeint_OnUserLoggedOut;
+		Gree.Unity.CallbackFetcherOpenFeint.OnUserLoggedInToOF -= OpenFeint_OnUserLoggedIn;
+		PurchaseSystemBase.ItemPurchased -= PurchaseSystemBase_ItemPurchased;
+	}
+	
 	private void PurchaseSystemBase_ItemPurchased (PurchaseArgs obj)
 	{
 		if (m_purchaseBanner != null)

@@ -296,6 +296,7 @@ public class SettingsMenu : MenuBase
                 PlayerPrefs.SetInt("handed", m_WantedControlValue);
                 HideControlsButtons();
                 m_ControlChanging = false;
+                isControlsState = false;
 
                 DeactivateControlCheckerIcons();
             }
@@ -310,6 +311,7 @@ public class SettingsMenu : MenuBase
                 creditScreenAnimation.Play("OutBottom");
                 creditTextAnimation.Stop();
                 creditsShown = false;
+                isCreditState = false;
             }
         }
 

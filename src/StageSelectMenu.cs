@@ -134,7 +134,16 @@ public class StageSelectMenu : MenuBase
             {
                 LockStageButton(ref m_StageB);
             }
-            LockStageButton(ref m_StageC);
+            if (SingletonPlayer.Instance.GetStatistic(AppInfoService.m_HDVersionPrefix + SingletonPlayer.Instance.m_SelectedCity + "_stage02_highscore",
+                out tmp) == true)
+            {
+                UnlockStageButton(ref m_StageC);
+                FillStageInfo();
+            }
+            else
+            {
+                LockStageButton(ref m_StageC);
+            }
         }
 
         if (m_purchaseBanner != null)

@@ -72,6 +72,13 @@ public class MenuInProcessTests
 		Assert.Contains("feedingfrenzy: Endless", screens[3]);
 		Assert.DoesNotContain("[locked]", screens[3]);
 		Assert.Contains("easy: Easy", screens[4]);
+
+		Engine.Reset();
+		SingletonPlayer.Instance.Clear();
+		PlayerPrefs.SetString("statistics", "paris_stage01_highscore=100;paris_stage02_highscore=100;");
+		screens = Play("wait 1", "tap MainMenu play", "wait 1", "tap GameModes worldrampage", "wait 2", "tap StageSelect paris", "wait 1", paid, "wait 1", "show");
+		Assert.Contains("stage03: Stage C", screens[0]);
+		Assert.DoesNotContain("[locked]", screens[0]);
 	}
 
 	[Fact]
