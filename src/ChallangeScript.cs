@@ -20,10 +20,10 @@ public class ChallangeScript : MonoBehaviour {
 	ZillaController zillaController;
 	
 	void Awake () {
-		challangeIconAnimation = (Animation)((Component)challangeTarget).GetComponent(typeof(Animation));
+		challangeIconAnimation = (Animation)challangeTarget.GetComponent(typeof(Animation));
 		zillaController = (ZillaController)GameObject.Find("ZillaControl").GetComponent(typeof(ZillaController));
 		//level Challange
-		challangeTextAnimation = (Animation)((Component)challangeText.transform.parent.transform).GetComponent(typeof(Animation));
+		challangeTextAnimation = (Animation)challangeText.transform.parent.GetComponent(typeof(Animation));
 		if(SingletonPlayer.Instance.m_SelectedCity == "endless") // endless
 		{
 			StageMenu.ActivateCorrectChallengeIcon(ref challangeTarget,-1);

@@ -933,7 +933,7 @@ public class Runner : MonoBehaviour
         }		        
 
         // set all values
-        distanceValueText.text = (((float)PlayerPrefs.GetInt("end_distance")) / 1000f).ToString("0.0");
+        distanceValueText.text = (PlayerPrefs.GetInt("end_distance") / 1000f).ToString("0.0");
         scoreValueText.text = PlayerPrefs.GetInt("end_score").ToString();
 
         distanceText.text = CH_LocaHelper.Tr("stat_common_run_distance");

@@ -227,7 +227,7 @@ public class SettingsMenu : MenuBase
         SetSfxVolume(sfx_volume);
 
         // set controls for first run
-        PlayerPrefs.SetInt("handed", PlayerPrefs.GetInt("handed", (int)0));
+        PlayerPrefs.SetInt("handed", PlayerPrefs.GetInt("handed", 0));
         PlayerPrefs.SetString("language", PlayerPrefs.GetString("language", "eng"));
 
         m_LanguageSelectionHeader.text = CH_LocaHelper.Tr("gui_language_selection", "Choose your language");
@@ -263,7 +263,7 @@ public class SettingsMenu : MenuBase
     /// </summary>
     private void SetCorrectControlCheckerIcon()
     {
-        if (PlayerPrefs.GetInt("handed", 0) == (int)0)
+        if (PlayerPrefs.GetInt("handed", 0) == 0)
         {
             m_NormalControlCheckerAnim.gameObject.active = true;
             m_InvertedControlCheckerAnim.gameObject.active = false;

@@ -912,7 +912,7 @@ public class StageMenu : MenuBase
     private bool AchievedSavedTails(ulong value)
     {
         Debug.Log( "achieved saved tails: " + ZillaController.m_lifeCounterForAchievement + " had to get: " + value );
-        if ( (ulong)(long)ZillaController.m_lifeCounterForAchievement >= value )
+        if ( (ulong)ZillaController.m_lifeCounterForAchievement >= value )
         {
             return true;
         }

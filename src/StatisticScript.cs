@@ -186,7 +186,7 @@ public class StatisticScript : MenuBase
 	/// </summary>
 	public void GenerateStatisticsText()
 	{
-		var sharedValue = (ulong)0;
+		ulong sharedValue = 0;
 		
 		StringBuilder stringLeft = new StringBuilder();
 		StringBuilder stringRight = new StringBuilder();

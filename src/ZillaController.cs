@@ -219,7 +219,7 @@ public class ZillaController : MonoBehaviour
 
 		Runner.Instance.HideCrossOverScreen();		
         zillaAnimator = (ZillaAnimator)gameObject.GetComponentInChildren(typeof(ZillaAnimator));
-		thisTransform = (Transform)gameObject.transform;
+		thisTransform = gameObject.transform;
         zillaSize = thisTransform.Find("ZillaSize");
         Transform ZillaObj = zillaSize.Find("Zilla");
         zillaObj = ZillaObj;
@@ -1443,11 +1443,11 @@ Debug.Log("jump pressed");
 	public void SetSwimStateTextures(bool flag)
 	{
         Transform child = zillaSize.Find("Zilla");
-		((Transform) child.Find("Fin")).gameObject.SetActiveRecursively(!flag);
-		((Transform) child.Find("Head")).gameObject.SetActiveRecursively(!flag);
-		((Transform) child.Find("Torso")).gameObject.SetActiveRecursively(!flag);
-		((Transform) child.Find("Swim")).gameObject.SetActiveRecursively(flag);
-        ((Transform)child.Find("Roar")).gameObject.SetActiveRecursively(false);
+		child.Find("Fin").gameObject.SetActiveRecursively(!flag);
+		child.Find("Head").gameObject.SetActiveRecursively(!flag);
+		child.Find("Torso").gameObject.SetActiveRecursively(!flag);
+		child.Find("Swim").gameObject.SetActiveRecursively(flag);
+        child.Find("Roar").gameObject.SetActiveRecursively(false);
 		wings.SetActiveRecursively(false);
 	}
 

@@ -5,7 +5,7 @@ using Xunit;
 
 /// <summary>
 /// The menus played through the host as a player does: start, main menu, game modes, world map,
-/// purchase popup, settings and statistics. Where a job needs a played stage or a bought full version,
+/// purchase popup, settings and statistics. Where a menu needs a played stage or a bought full version,
 /// the phone's prefs file is written first with what the game would have stored.
 /// </summary>
 public class MenuTests

@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The rules the stage jobs rest on, in this process: the prop pool, the level-end tail phases, the
+/// The rules that stage play rests on, in this process: the prop pool, the level-end tail phases, the
 /// challenge modes, the highscore keys, the endless chapter picks and the progress carried between chapters.
 /// </summary>
 [Collection("game state")]

@@ -4,7 +4,7 @@ using Xunit;
 
 /// <summary>
 /// Stages played through the host as a player does: from the menus into a stage, with timed roars and held
-/// jumps (the frames are fixed, so a run repeats exactly), to the results. Where a job needs earlier
+/// jumps (the frames are fixed, so a run repeats exactly), to the results. Where a stage needs earlier
 /// progress or the bought full version, the phone's prefs file is written first with what the game stores.
 /// </summary>
 public class StageTests
